@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds an EnemyHealth reference but currently has no behaviour.
+/// </summary>
+public class InputDamage : MonoBehaviour
+{
+    public EnemyHealth hp;
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

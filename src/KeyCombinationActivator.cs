@@ -1,0 +1,73 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using static UnityEngine.EventSystems.StandaloneInputModule;
+
+/// <summary>
+/// Shows hidden buttons for activationDuration seconds after W, S, A, W, D, S are typed in order.
+/// </summary>
+public class KeyCombinationActivator : MonoBehaviour
+{
+    public Button[] buttons;
+    public float activationDuration = 5f;  // Время активности кнопок после ввода комбинации
+    private string currentSequence = "";   
+    private string targetSequence = "WSAWDS";
+
+    void Update()
+    {
+        // The else-if chain records at most one key per frame.
+        if (Input.GetKeyDown(KeyCode.W))
+        {
+            currentSequence += "W";
+        }
+        else if (Input.GetKeyDown(KeyCode.S))
+        {
+            currentSequence += "S";
+        }
+        else if (Input.GetKeyDown(KeyCode.A))
+        {
+            currentSequence += "A";
+        }
+        else if (Input.GetKeyDown(KeyCode.D))
+        {
+            currentSequence += "D";
+        }
+
+        if (currentSequence == targetSequence)
+        {
+            ActivateButtons();
+            currentSequence = "";
+        }
+
+        // Typing never goes past the target length without a match, so this reset does not happen;
+        // a wrong key is only cleared once the buffer is full.
+        if (currentSequence.Length > targetSequence.Length)
+        {
+            currentSequence = "";
+        }
+    }
+
+    void ActivateButtons()
+    {
+        foreach (Button button in buttons)
+        {
+            button.gameObject.SetActive(true);  // Активируем кнопки
+        }
+
+        StartCoroutine(DeactivateButtonsAfterTime(activationDuration));
+    }
+
+    IEnumerator DeactivateButtonsAfterTime(float time)
+    {
+        yield return new WaitForSeconds(time);
+
+        foreach (Button button in buttons)
+        {
+            button.gameObject.SetActive(false);
+        }
+
+        // Also clears any input typed while the buttons were shown.
+        currentSequence = "";
+    }
+}

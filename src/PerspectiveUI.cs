@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so this component has no runtime effect.
+/// </summary>
+public class PerspectiveUI : MonoBehaviour
+{
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
