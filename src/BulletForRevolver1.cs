@@ -26,7 +26,7 @@ public class BulletForRevolver1 : MonoBehaviour
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
-        EnemyHealth enemyHealth = other.GetComponent<EnemyHealth>();
+        EnemyHealth2 enemyHealth = other.GetComponent<EnemyHealth2>();
 
         if (enemyHealth != null)
         {

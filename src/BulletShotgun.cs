@@ -30,7 +30,7 @@ public class BulletShotgun : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         // Проверяем столкновение с различными типами врагов
-        EnemyHealth enemyHealth = other.GetComponent<EnemyHealth>();
+        EnemyHealth2 enemyHealth = other.GetComponent<EnemyHealth2>();
         if (enemyHealth != null)
         {
             // Damage is kept as float and rounded per hit, so 30.5 becomes 30 (banker's rounding)

@@ -98,7 +98,7 @@ public class GunController2 : MonoBehaviour
 
                 // The checks stop at the first component found, so an object with several enemy
                 // types is damaged as only one.
-                EnemyHealth enemy = hit.transform.GetComponent<EnemyHealth>();
+                EnemyHealth2 enemy = hit.transform.GetComponent<EnemyHealth2>();
                 if (enemy != null)
                 {
                     // Each pellet deals full damage, so all 8 pellets on one target give 8 × 120 =

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class InputDamage : MonoBehaviour
 {
-    public EnemyHealth hp;
+    public EnemyHealth2 hp;
 
     void Start()
     {

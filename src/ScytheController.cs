@@ -140,7 +140,7 @@ public class ScytheController : MonoBehaviour
         Collider[] hitColliders = Physics.OverlapSphere(attackPoint.position, attackRadius);
         foreach (var hitCollider in hitColliders)
         { 
-            EnemyHealth enemyHealth = hitCollider.GetComponent<EnemyHealth>();
+            EnemyHealth2 enemyHealth = hitCollider.GetComponent<EnemyHealth2>();
             if (enemyHealth != null)
             {
                 enemyHealth.TakeDamage(damage, transform.position);

@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine (not the engine): Vector2Int, a 2D integer vector value type.
+namespace UnityEngine
+{
+    [System.Serializable]
+    public struct Vector2Int : System.IEquatable<Vector2Int>
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+
+        public static Vector2Int zero => new Vector2Int(0, 0);
+        public static Vector2Int one => new Vector2Int(1, 1);
+
+        public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
+        public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
+        public static bool operator ==(Vector2Int lhs, Vector2Int rhs) => lhs.x == rhs.x && lhs.y == rhs.y;
+        public static bool operator !=(Vector2Int lhs, Vector2Int rhs) => !(lhs == rhs);
+        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
+
+        public bool Equals(Vector2Int other) => x == other.x && y == other.y;
+        public override bool Equals(object other) => other is Vector2Int v && Equals(v);
+        public override int GetHashCode() => unchecked(x * 397) ^ y;
+        public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0}, {1})", x, y);
+    }
+}
