@@ -85,8 +85,8 @@ public class Beer : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
-        // The heal amount is fixed here at 20, not healAmount, spread over 2 seconds.
-        StartCoroutine(SmoothHealOverTime(20, 2f));
+        // The heal amount is spread over 2 seconds.
+        StartCoroutine(SmoothHealOverTime(healAmount, 2f));
         StartCoroutine(DrunkCameraEffect(3f));
 
         // The kill baseline is taken after the one-second wait, so kills made while drinking are

@@ -117,5 +117,6 @@ public static class PlayerLevel
         beer.playerAnimator = player.GetComponent<Animator>();
         beer.killCounter = killCounter;
         beer.playerCamera = camera;
+        beer.healAmount = 30;
     }
 }

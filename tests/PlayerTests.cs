@@ -2,6 +2,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Video;
+using TMPro;
 using Xunit;
 
 public class PlayerTests
@@ -75,6 +76,59 @@ public class PlayerTests
         DieAndRestart();
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
         Assert.Equal(1, Restarts());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+}
+
+public class PerkTests
+{
+    static PlayerHp Hp() => Object.FindObjectOfType<PlayerHp>();
+    static KillCounter Kills() => Object.FindObjectOfType<KillCounter>();
+
+    static void StartLevel()
+    {
+        Engine.Reset();
+        PlayerLevel.Register();
+        Engine.LoadScene("Level1");
+        Engine.Step();
+    }
+
+    static string PressZ()
+    {
+        Engine.Tap(KeyCode.Z);
+        Engine.Step();
+        TMP_Text message = Object.FindObjectOfType<Beer>().messageTMP;
+        return message.gameObject.activeSelf ? message.text : null;
+    }
+
+    [Fact]
+    public void BeerNeedsAKillSinceTheLastDrinkAndLostHpThenHealsItsAmount()
+    {
+        StartLevel();
+        PlayerHp hp = Hp();
+        Beer beer = Object.FindObjectOfType<Beer>();
+        GameObject revolver = hp.revolver;
+        Assert.Equal("NOT ENOUGH KILLS", PressZ());
+        Engine.RunFor(1.1f);
+        Assert.False(beer.messageTMP.gameObject.activeSelf);
+        Kills().IncrementKillCount(new GameObject("Cowboy"));
+        Assert.Equal("YOUR HEALTH IS FULL", PressZ());
+
+        hp.TakeDamage(50);
+        Engine.RunFor(0.5f);
+        PressZ();
+        Assert.False(revolver.activeSelf);
+        Assert.True(beer.beerObject.activeSelf);
+        Engine.RunFor(1.05f);
+        Assert.False(beer.beerObject.activeSelf);
+        Assert.NotEqual(Quaternion.identity, beer.playerCamera.transform.rotation);
+        Engine.RunFor(0.1f);
+        Assert.True(revolver.activeSelf);
+        Engine.RunFor(2f);
+        Assert.Equal(80, hp.GetCurrentHp());
+        Engine.RunFor(1f);
+        Assert.Equal(Quaternion.identity, beer.playerCamera.transform.rotation);
+        Assert.Equal("NOT ENOUGH KILLS", PressZ());
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }
