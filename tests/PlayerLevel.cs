@@ -41,6 +41,7 @@ public static class PlayerLevel
         var damage = Child("DamageEffect", hud.transform, typeof(Image)).AddComponent<CanvasGroup>();
         var lastStandEffect = Child("LastStandEffect", hud.transform, typeof(Image)).AddComponent<CanvasGroup>();
         var secondWindEffect = Child("SecondWindEffect", hud.transform, typeof(Image)).AddComponent<CanvasGroup>();
+        lastStandEffect.alpha = secondWindEffect.alpha = 0f;
         var kills = Child("KillCounter", hud.transform).AddComponent<TextMeshProUGUI>();
         var killCounter = kills.gameObject.AddComponent<KillCounter>();
         killCounter.killCountText = kills;

@@ -78,20 +78,8 @@ public class PlayerTests
         Assert.Equal(1, Restarts());
         Assert.Equal(0, Engine.ExceptionCount);
     }
-}
 
-public class PerkTests
-{
-    static PlayerHp Hp() => Object.FindObjectOfType<PlayerHp>();
     static KillCounter Kills() => Object.FindObjectOfType<KillCounter>();
-
-    static void StartLevel()
-    {
-        Engine.Reset();
-        PlayerLevel.Register();
-        Engine.LoadScene("Level1");
-        Engine.Step();
-    }
 
     static string PressZ()
     {
@@ -104,7 +92,7 @@ public class PerkTests
     [Fact]
     public void BeerNeedsAKillSinceTheLastDrinkAndLostHpThenHealsItsAmount()
     {
-        StartLevel();
+        StartLevel("Level1");
         PlayerHp hp = Hp();
         Beer beer = Object.FindObjectOfType<Beer>();
         GameObject revolver = hp.revolver;
@@ -125,10 +113,49 @@ public class PerkTests
         Engine.RunFor(0.1f);
         Assert.True(revolver.activeSelf);
         Engine.RunFor(2f);
-        Assert.Equal(80, hp.GetCurrentHp());
+        Assert.Equal(80, hp.GetCurrentHp()); // 50 + the scene's healAmount of 30
         Engine.RunFor(1f);
         Assert.Equal(Quaternion.identity, beer.playerCamera.transform.rotation);
         Assert.Equal("NOT ENOUGH KILLS", PressZ());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void SecondWindHealsAfterTenKillsUnder30PercentAndLastStandBoostsUnder10Percent()
+    {
+        StartLevel("Level1");
+        PlayerHp hp = Hp();
+        KillCounter kills = Kills();
+        var secondWind = Object.FindObjectOfType<SecondWind>().screenEffectPrefab;
+        var lastStand = Object.FindObjectOfType<LastStand>().screenEffectPrefab;
+        PlayerMovement move = hp.GetComponent<PlayerMovement>();
+        var enemy = new GameObject("Cowboy");
+        kills.IncrementKillCount(enemy);
+        kills.IncrementKillCount(enemy);
+        for (int i = 0; i < 9; i++) kills.IncrementKillCount(new GameObject("Cowboy"));
+        Engine.RunFor(0.5f);
+        Assert.Equal("10", kills.killCountText.text);
+        Assert.Equal(0f, secondWind.alpha);
+
+        hp.TakeDamage(80);
+        Engine.RunFor(0.2f);
+        Assert.True(secondWind.alpha > 0f);
+        Engine.RunFor(0.2f);
+        Assert.Equal(15, hp.GetCurrentHp());
+        Engine.RunFor(2.5f);
+        Assert.Equal(40, hp.GetCurrentHp());
+
+        hp.TakeDamage(35);
+        Engine.RunFor(0.2f);
+        Assert.True(lastStand.alpha > 0f);
+        Engine.RunFor(0.9f);
+        Assert.Equal(10f, move.moveSpeed);
+        Engine.RunFor(3f);
+        Assert.Equal(5f, move.moveSpeed);
+        Engine.RunFor(25f);
+        Assert.Equal(5f, move.moveSpeed);
+        Engine.RunFor(7f);
+        Assert.Equal(10f, move.moveSpeed);
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }
