@@ -89,4 +89,65 @@ public class PlayerTests
         Near(0.658f, rig.cameraPos.localPosition.y);
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    [Fact]
+    public void EscapePausesSettingsApplyLiveAndMainMenuLoadsRunning()
+    {
+        var rig = PlayerRig.Load();
+        Engine.Step(5);
+        Engine.Tap(KeyCode.Escape);
+        Engine.Step();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(PauseManager.Instance.IsPaused && AudioListener.pause);
+        Assert.True(rig.player.MainPanel.activeSelf);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Assert.True(Cursor.visible);
+        Assert.False(rig.weapons.enabled);
+
+        rig.openSettings.onClick.Invoke();
+        Assert.False(rig.player.MainPanel.activeSelf);
+        Assert.True(rig.settings.settingsPanel.activeSelf);
+        rig.settings.ShowGraphicsPanel();
+        Assert.True(rig.settings.graphicsPanel.activeSelf);
+        rig.settings.OnBackButtonClicked();
+        Assert.False(rig.settings.graphicsPanel.activeSelf);
+        Assert.True(rig.player.MainPanel.activeSelf);
+        rig.openSettings.onClick.Invoke();
+        rig.settings.sensitivitySlider.value = 2f;
+        Assert.Equal("SENSITIVITY: 2.0", rig.settings.sensitivityText.text);
+        rig.settings.OnFPSTypeButtonClicked();
+        Assert.True(rig.settings.FPSTypeOptions[1].activeSelf);
+        rig.settings.SetFPS60();
+        rig.settings.SetResolution1920x1080();
+        Assert.Equal(60, Application.targetFrameRate);
+        Assert.Equal(1920, Screen.width);
+        Assert.Equal(1080, PlayerPrefs.GetInt("ResolutionHeight"));
+        Assert.Equal(2f, PlayerPrefs.GetFloat("MouseSensitivity"));
+        rig.settingsBack.onClick.Invoke();
+        Assert.False(rig.settings.settingsPanel.activeSelf);
+        Assert.False(rig.settings.FPSTypeOptions[1].activeSelf);
+        Assert.True(rig.player.MainPanel.activeSelf);
+
+        Engine.MoveMouse(10f, 0f);
+        Engine.Step();
+        Near(0f, rig.orientation.eulerAngles.y);
+        rig.resume.onClick.Invoke();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(PauseManager.Instance.IsPaused || AudioListener.pause);
+        Assert.False(rig.player.MainPanel.activeSelf);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Assert.True(rig.weapons.enabled);
+        Engine.MoveMouse(10f, 0f);
+        Engine.Step();
+        Near(20f, rig.orientation.eulerAngles.y);
+
+        Engine.Tap(KeyCode.Escape);
+        Engine.Step();
+        rig.mainMenu.onClick.Invoke();
+        Engine.Step();
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(AudioListener.pause);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
