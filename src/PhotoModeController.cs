@@ -114,9 +114,8 @@ public class PhotoModeController : MonoBehaviour
             ToggleInterfaceVisibility();
         }
         
-        // The O key works only while the entry gate is open; entering closes it, so after one
-        // toggle O stops responding until the gate is opened again.
-        if (allowPhotoModeEntry && Input.GetKeyDown(KeyCode.O))
+        // The O key toggles photo mode; TogglePhotoMode opens the entry gate itself.
+        if (Input.GetKeyDown(KeyCode.O))
         {
             TogglePhotoMode();
         }

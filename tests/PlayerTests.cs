@@ -150,4 +150,84 @@ public class PlayerTests
         Assert.False(AudioListener.pause);
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    [Fact]
+    public void PhotoModeFreezesHidesFliesAndExitRestoresEverything()
+    {
+        PhotoModeController photo = null;
+        MeshRenderer gunModel = null, kept = null;
+        var rig = PlayerRig.Load(r =>
+        {
+            photo = r.cameraHolder.gameObject.AddComponent<PhotoModeController>();
+            photo.photoCamera = r.look.transform;
+            photo.enterPhotoModeButton = PlayerRig.Child(r.canvas, "PhotoMode").AddComponent<UnityEngine.UI.Button>();
+            photo.exitPhotoModeButton = PlayerRig.Child(r.canvas, "ExitPhotoMode").AddComponent<UnityEngine.UI.Button>();
+            gunModel = r.gun.gameObject.AddComponent<MeshRenderer>();
+            kept = PlayerRig.Child(r.gun.gameObject, "Sight", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+            photo.objectsToHideInPhotoMode.Add(r.gun.gameObject);
+            photo.objectsToHideInPhotoMode.Add(r.stamina.gameObject);
+            photo.objectsToKeepVisibleInPhotoMode.Add(kept.gameObject);
+            r.player.photoModeController = photo;
+        });
+        Engine.Step(5);
+        Vector3 playerAt = rig.body.transform.position;
+        photo.enterPhotoModeButton.onClick.Invoke();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(gunModel.enabled || rig.stamina.enabled);
+        Assert.True(kept.enabled);
+        Assert.Equal(0f, rig.canvas.GetComponent<CanvasGroup>().alpha);
+        Assert.False(rig.player.enabled || rig.look.enabled || rig.look.GetComponent<MoveCamera>().enabled);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Assert.True(photo.exitPhotoModeButton.gameObject.activeSelf);
+
+        // Entry keeps the pause menu's state; the first Escape resumes and the camera flies.
+        Engine.Tap(KeyCode.Escape);
+        Engine.Press(KeyCode.W);
+        Engine.Press(KeyCode.Space);
+        Engine.RunFor(0.5f);
+        Engine.Release(KeyCode.W);
+        Engine.Release(KeyCode.Space);
+        Near(0.24f + 2.5f, rig.cameraHolder.position.y, 0.1f);
+        Near(2.5f, rig.cameraHolder.position.z, 0.1f);
+        Engine.MoveMouse(10f, 0f);
+        Engine.Step();
+        Near(20f, rig.cameraHolder.eulerAngles.y);
+        Engine.Tap(KeyCode.Escape);
+        Engine.Press(KeyCode.W);
+        Engine.RunFor(0.2f);
+        Engine.Release(KeyCode.W);
+        Near(2.5f, rig.cameraHolder.position.z, 0.1f);
+        Engine.Tap(KeyCode.Escape);
+        Engine.Step();
+
+        // Entry leaves isInterfaceHidden false though all is hidden, so the first P changes nothing.
+        Engine.Tap(KeyCode.P);
+        Engine.Step();
+        Engine.Tap(KeyCode.P);
+        Engine.Step();
+        Assert.True(gunModel.enabled && rig.stamina.enabled);
+        Assert.Equal(1f, rig.canvas.GetComponent<CanvasGroup>().alpha);
+        Engine.Tap(KeyCode.P);
+        Engine.Step();
+        Assert.False(gunModel.enabled);
+
+        photo.exitPhotoModeButton.onClick.Invoke();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(gunModel.enabled && rig.stamina.enabled && kept.enabled);
+        Assert.True(rig.player.enabled && rig.look.enabled && rig.look.GetComponent<MoveCamera>().enabled);
+        Assert.Equal(playerAt, rig.body.transform.position);
+        Assert.Equal(new Vector3(0f, 0.23999989f, 0f), rig.cameraHolder.position);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Assert.False(photo.exitPhotoModeButton.gameObject.activeSelf);
+
+        Engine.Tap(KeyCode.O);
+        Engine.Step();
+        Assert.True(PhotoModeController.isPhotoModeActive);
+        Assert.Equal(0f, Time.timeScale);
+        Engine.Tap(KeyCode.O);
+        Engine.Step();
+        Assert.False(PhotoModeController.isPhotoModeActive);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
