@@ -34,17 +34,16 @@ public class KeyCombinationActivator : MonoBehaviour
             currentSequence += "D";
         }
 
-        if (currentSequence == targetSequence)
+        if (currentSequence.EndsWith(targetSequence))
         {
             ActivateButtons();
             currentSequence = "";
         }
 
-        // Typing never goes past the target length without a match, so this reset does not happen;
-        // a wrong key is only cleared once the buffer is full.
+        // Only the last keys typed are kept, so stray keys before the code do not spoil it.
         if (currentSequence.Length > targetSequence.Length)
         {
-            currentSequence = "";
+            currentSequence = currentSequence.Substring(1);
         }
     }
 
