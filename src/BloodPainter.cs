@@ -159,11 +159,6 @@ public class BloodPainter : MonoBehaviour
 
         Color[] bloodPixels = bloodTexture.GetPixels();
 
-        // Собираем блок пикселей вокруг точки
-        int blockWidth = halfW * 2;
-        int blockHeight = halfH * 2;
-        Color[] blockPixels = new Color[blockWidth * blockHeight];
-
         // Обрабатываем только пиксели вокруг точки, чтобы сохранить фон
         for (int by = -halfH, row = 0; by < halfH; by++, row++)
         {
@@ -184,13 +179,9 @@ public class BloodPainter : MonoBehaviour
                 Color bloodPixel = bloodPixels[scaledBy * bloodTexture.width + scaledBx];
 
                 // Если пиксель крови прозрачный, берём существующий пиксель из текстуры
-                blockPixels[row * blockWidth + column] =
-                    bloodPixel.a > 0 ? bloodPixel : paintedTexture.GetPixel(pixelX, pixelY);
+                paintedTexture.SetPixel(pixelX, pixelY,
+                    bloodPixel.a > 0 ? bloodPixel : paintedTexture.GetPixel(pixelX, pixelY));
             }
         }
-
-        // Skipped out-of-bounds pixels leave their slots empty, but this write still covers the
-        // whole block at that position.
-        paintedTexture.SetPixels(x - halfW, y - halfH, blockWidth, blockHeight, blockPixels);
     }
 }
