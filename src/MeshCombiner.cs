@@ -5,6 +5,11 @@ using UnityEngine;
 [RequireComponent(typeof(MeshCollider))]
 public class MeshCombiner : MonoBehaviour
 {
+    void Start()
+    {
+        CombineMeshes();
+    }
+
     /// <summary>
     /// GetComponentsInChildren also returns this object's own MeshFilter, so it is merged and
     /// deactivated in the loop as well; the final SetActive(true) turns it back on.

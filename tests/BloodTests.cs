@@ -7,8 +7,6 @@ using static WorldScenes;
 
 public class BloodTests
 {
-    static bool Near(Vector3 a, Vector3 b, float within = 0.01f) => (a - b).magnitude <= within;
-
     [Fact]
     public void ParticleHitsLeavePooledCappedStuckAndLayerFilteredDecals()
     {

@@ -38,6 +38,8 @@ static class WorldScenes
     public static GameObject[] Shown(string prefab)
         => UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == prefab + "(Clone)").ToArray();
 
+    public static bool Near(Vector3 a, Vector3 b, float within = 0.001f) => (a - b).magnitude <= within;
+
     public static Material Standard() => new Material(Shader.Find("Standard"));
 
     public static Texture2D Filled(int size, Color color)
