@@ -1,0 +1,72 @@
+using System;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Level pieces as the game's levels hold them: the player, the ground, enemies with their models and effects.
+public static class EnemyScenes
+{
+    public static void Load(Action build)
+    {
+        Engine.Reset();
+        Engine.AddScene("Level", build);
+        Engine.LoadScene("Level");
+    }
+
+    public static PlayerHp Player(Vector3 position)
+    {
+        var canvas = new GameObject("Canvas", typeof(RectTransform));
+        var bar = new GameObject("HpBar");
+        bar.transform.SetParent(canvas.transform, false);
+        var player = new GameObject("Player");
+        player.tag = "Player";
+        player.layer = LayerMask.NameToLayer("Player");
+        player.transform.position = position;
+        player.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        player.AddComponent<Rigidbody>().freezeRotation = true;
+        var hp = player.AddComponent<PlayerHp>();
+        hp.hpBar = bar.AddComponent<Image>();
+        return hp;
+    }
+
+    public static void Ground()
+    {
+        var ground = new GameObject("Ground");
+        ground.layer = LayerMask.NameToLayer("whatIsGround");
+        ground.transform.position = new Vector3(0f, -0.5f, 0f);
+        ground.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
+    }
+
+    // The enemy's root (animator, body, collider) facing -z, and its model child with one ragdoll bone.
+    public static GameObject Enemy(string name, Vector3 position, string model)
+    {
+        var enemy = new GameObject(name);
+        enemy.transform.position = position;
+        enemy.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        enemy.AddComponent<Animator>();
+        enemy.AddComponent<Rigidbody>().isKinematic = true;
+        var body = enemy.AddComponent<BoxCollider>();
+        body.center = new Vector3(0f, 1f, 0f);
+        body.size = new Vector3(1f, 2f, 1f);
+        if (model != null)
+        {
+            var modelRoot = Child(enemy, model, Vector3.zero);
+            var bone = Child(modelRoot, "Spine", Vector3.up);
+            bone.AddComponent<Rigidbody>();
+            bone.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        }
+        return enemy;
+    }
+
+    public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        child.transform.localPosition = localPosition;
+        return child;
+    }
+
+    public static Rigidbody Bone(GameObject enemy) => enemy.transform.GetChild(0).GetChild(0).GetComponent<Rigidbody>();
+
+    public static GameObject Blood() => Engine.Prefab("BloodEffect", root => root.AddComponent<ParticleSystem>());
+}

@@ -1,0 +1,102 @@
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static EnemyScenes;
+
+public class EnemyTests
+{
+    static GameObject BulletPrefab() => Engine.Prefab("Bullet", root =>
+    {
+        root.AddComponent<Rigidbody>();
+        root.AddComponent<SphereCollider>().radius = 0.1f;
+        root.AddComponent<Bullet>();
+    });
+
+    // A gun held in front of the enemy, its muzzle a little further out.
+    static T GunOf<T>(GameObject enemy) where T : Gun
+    {
+        var gunObject = Child(enemy, "Gun", new Vector3(0.4f, 1.5f, 0.8f));
+        var gun = gunObject.AddComponent<T>();
+        gun.bulletPrefab = BulletPrefab();
+        gun.bulletSpawnPoint = Child(gunObject, "Muzzle", new Vector3(0f, 0f, 0.4f)).transform;
+        return gun;
+    }
+
+    [Fact]
+    public void ACowboyWalksInShootsThePlayerAndGoesRagdollAtZero()
+    {
+        PlayerHp hp = null;
+        Cowboy cowboy = null;
+        Load(() =>
+        {
+            Ground();
+            hp = Player(new Vector3(0f, 1f, 0f));
+            var enemy = Enemy("Cowboy", new Vector3(0f, 0f, 12f), "Model.002");
+            cowboy = enemy.AddComponent<Cowboy>();
+            cowboy.bloodEffectPrefab = Blood();
+            cowboy.cowboyGun = GunOf<Gun>(enemy).gameObject;
+        });
+        Engine.RunFor(1f);
+        float z = cowboy.transform.position.z;
+        Assert.InRange(z, 8f, 9.5f);
+        Assert.True(cowboy.GetComponent<Animator>().GetBool("isMoving"));
+        Engine.RunFor(1.5f);
+        Assert.InRange(cowboy.transform.position.z, 4.5f, 5.2f);
+        Assert.False(cowboy.GetComponent<Animator>().GetBool("isMoving"));
+        Assert.Equal(100, hp.GetCurrentHp());
+        Engine.RunFor(2f);
+        Assert.Equal(70, hp.GetCurrentHp());
+        Assert.Null(GameObject.Find("Bullet_Clone"));
+
+        cowboy.TakeDamage(100, cowboy.transform.position);
+        Assert.Equal(75, cowboy.currentHealthCowboy);
+        Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
+        Assert.True(Bone(cowboy.gameObject).isKinematic);
+        cowboy.TakeDamage(75, cowboy.transform.position);
+        Assert.False(Bone(cowboy.gameObject).isKinematic);
+        Assert.False(cowboy.cowboyGun.activeSelf);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheMiniBossShootsThroughItsGunItsBarEasesDownAndItsDeathSequenceSwitchesItOff()
+    {
+        PlayerHp hp = null;
+        CowboyMiniBoss boss = null;
+        Load(() =>
+        {
+            Ground();
+            hp = Player(new Vector3(0f, 1f, 0f));
+            var enemy = Enemy("CowboyMiniBoss", new Vector3(0f, 0f, 5f), "Model.002");
+            boss = enemy.AddComponent<CowboyMiniBoss>();
+            boss.cowboyMiniBossGun = GunOf<GunMiniBoss>(enemy).gameObject;
+            var canvas = new GameObject("BossCanvas", typeof(RectTransform));
+            boss.healthBarUI = Child(canvas, "HealthBar", Vector3.zero);
+            boss.healthBarUI.SetActive(false);
+            boss.dynamicHealthImage = Child(boss.healthBarUI, "Fill", Vector3.zero).AddComponent<Image>();
+            boss.deathEffectPrefab = Engine.Prefab("DeathEffect", root => root.AddComponent<ParticleSystem>());
+            boss.deathEffectSpawnPoint = enemy.transform;
+        });
+        Engine.RunFor(2f);
+        Assert.True(boss.healthBarUI.activeSelf);
+        Assert.Equal(70, hp.GetCurrentHp());
+
+        boss.TakeDamage(150, boss.transform.position);
+        Engine.RunFor(0.3f);
+        Assert.InRange(boss.dynamicHealthImage.fillAmount, 0.55f, 0.95f);
+        Engine.RunFor(0.4f);
+        Assert.Equal(0.5f, boss.dynamicHealthImage.fillAmount);
+
+        boss.TakeDamage(150, boss.transform.position);
+        Assert.False(boss.cowboyMiniBossGun.activeSelf);
+        Assert.True(boss.GetComponent<Animator>().GetBool("CowboyMiniBossDeath"));
+        Engine.RunFor(1.1f);
+        Assert.Equal(0f, boss.dynamicHealthImage.fillAmount);
+        Assert.False(boss.healthBarUI.activeSelf);
+        Engine.RunFor(1f);
+        Assert.NotNull(GameObject.Find("DeathEffect(Clone)"));
+        Assert.False(boss.gameObject.activeSelf);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+}
