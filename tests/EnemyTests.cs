@@ -99,4 +99,53 @@ public class EnemyTests
         Assert.False(boss.gameObject.activeSelf);
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    [Fact]
+    public void ASkeletonWalksInFiresBlindingSandDashesBackAndGoesRagdoll()
+    {
+        PlayerHp hp = null;
+        Skeleton skeleton = null;
+        Image sand = null;
+        Load(() =>
+        {
+            Ground();
+            hp = Player(new Vector3(0f, 1f, 0f));
+            sand = Child(hp.hpBar.transform.parent.gameObject, "SandEffect", Vector3.zero).AddComponent<Image>();
+            sand.gameObject.AddComponent<SandEffectScript>();
+            hp.sandEfect = sand.gameObject;
+            var enemy = Enemy("Skeleton", new Vector3(0f, 0f, 20f), "Model.010");
+            skeleton = enemy.AddComponent<Skeleton>();
+            skeleton.whatIsGround = LayerMask.GetMask("whatIsGround");
+            skeleton.screenSandEffectPrefab = sand.gameObject;
+            skeleton.projectilePrefab = Engine.Prefab("SandBullet", root =>
+            {
+                root.AddComponent<Rigidbody>().isKinematic = true;
+                root.AddComponent<SphereCollider>().radius = 0.2f;
+                root.AddComponent<MeshRenderer>();
+                root.AddComponent<SandBullet>();
+            });
+        });
+        Engine.RunFor(1f);
+        Assert.InRange(skeleton.transform.position.z, 12.5f, 14f);
+        Engine.RunFor(1f);
+        Assert.InRange(skeleton.transform.position.z, 9.8f, 10f);
+        Assert.Equal(0f, sand.color.a);
+        Engine.RunFor(2.6f);
+        Assert.Equal(90, hp.GetCurrentHp());
+        Assert.True(sand.color.a > 0.5f);
+
+        bool dashedBack = false;
+        for (int i = 0; i < 6 * 60 && !dashedBack; i++)
+        {
+            float z = skeleton.transform.position.z;
+            Engine.Step();
+            dashedBack = skeleton.transform.position.z > z + 0.05f;
+        }
+        Assert.True(dashedBack);
+
+        skeleton.TakeDamage(100, skeleton.transform.position);
+        Assert.False(Bone(skeleton.gameObject).isKinematic);
+        Assert.False(skeleton.GetComponent<Collider>().enabled);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
