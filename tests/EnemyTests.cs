@@ -148,4 +148,74 @@ public class EnemyTests
         Assert.False(skeleton.GetComponent<Collider>().enabled);
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    // A cultist whose pivot stands at the player's height (its agent's base offset), the attack area before it.
+    static T Cultist<T>(out PlayerHp hp, string model = "Model.012") where T : MonoBehaviour
+    {
+        PlayerHp player = null;
+        T cultist = null;
+        Load(() =>
+        {
+            Ground();
+            player = Player(new Vector3(0f, 1f, 0f));
+            var enemy = Enemy(typeof(T).Name, new Vector3(0f, 1f, 10f), model);
+            cultist = enemy.AddComponent<T>();
+            var attack = Child(enemy, "AttackObject", new Vector3(0f, 0f, 1f));
+            attack.AddComponent<BoxCollider>().isTrigger = true;
+            typeof(T).GetField("attackObject")?.SetValue(cultist, attack);
+        });
+        hp = player;
+        return cultist;
+    }
+
+    [Fact]
+    public void ASectarianChasesOnItsAgentStrikesEveryTwoSecondsAndDies()
+    {
+        var sectarian = Cultist<Sectarian>(out PlayerHp hp);
+        sectarian.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        Engine.RunFor(0.5f);
+        Assert.InRange(sectarian.transform.position.z, 6f, 7.5f);
+        Engine.RunFor(1.2f);
+        Assert.Equal(75, hp.GetCurrentHp());
+        Engine.RunFor(1.5f);
+        Assert.Equal(75, hp.GetCurrentHp());
+        Engine.RunFor(0.6f);
+        Assert.Equal(50, hp.GetCurrentHp());
+
+        sectarian.TakeDamage(100, sectarian.transform.position);
+        Assert.False(Bone(sectarian.gameObject).isKinematic);
+        Assert.False(sectarian.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
+        Engine.RunFor(3f);
+        Assert.Equal(50, hp.GetCurrentHp());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheOtherCultistsHurtThroughTheirAttackObjectsAndDie()
+    {
+        var v2 = Cultist<SectarianV2>(out PlayerHp hp);
+        Engine.RunFor(1.5f);
+        Assert.InRange(v2.transform.position.z, 1f, 1.5f);
+        Assert.Equal(100, hp.GetCurrentHp());
+        v2.EnableAttackObject();
+        Engine.Step(3);
+        v2.DisableAttackObject();
+        Assert.Equal(70, hp.GetCurrentHp());
+        v2.TakeDamage(135, v2.transform.position);
+        Assert.False(Bone(v2.gameObject).isKinematic);
+        Assert.False(v2.enabled);
+
+        var v3 = Cultist<SectarianV3>(out hp, null);
+        Engine.RunFor(2.2f);
+        Assert.InRange(v3.transform.position.z, 1.5f, 2f);
+        Assert.Equal(85, hp.GetCurrentHp());
+        Assert.False(v3.attackObject.activeSelf);
+        Engine.RunFor(1.5f);
+        Assert.Equal(70, hp.GetCurrentHp());
+        v3.TakeDamage(135, v3.transform.position);
+        Engine.RunFor(4.1f);
+        Assert.True(v3 == null);
+        Assert.Equal(70, hp.GetCurrentHp());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
