@@ -218,4 +218,51 @@ public class EnemyTests
         Assert.Equal(70, hp.GetCurrentHp());
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    [Fact]
+    public void TheSandHangManThrowsItsAxeFromAfarSwingsUpCloseAndDiesForGood()
+    {
+        PlayerHp hp = null;
+        SandHangMan hangMan = null;
+        Load(() =>
+        {
+            Ground();
+            hp = Player(new Vector3(0f, 1f, 0f));
+            var enemy = Enemy("SandHangMan", new Vector3(0f, 0f, 18f), "Model.002");
+            hangMan = enemy.AddComponent<SandHangMan>();
+            hangMan.bloodEffectPrefab = Blood();
+            hangMan.mainAxe = Child(enemy, "HeldAxe", new Vector3(0.5f, 1f, 0.3f));
+            hangMan.mainAxe.AddComponent<Axe>();
+            hangMan.axePrefab = Engine.Prefab("Axe", root =>
+            {
+                root.AddComponent<BoxCollider>().isTrigger = true;
+                root.AddComponent<Axe>();
+            });
+            hangMan.attackPoint = Child(enemy, "AttackPoint", new Vector3(0f, 1f, 1.5f)).transform;
+            hangMan.throwAxePoint = Child(enemy, "ThrowPoint", new Vector3(0.5f, 2f, 0.5f)).transform;
+        });
+        Engine.RunFor(1.9f);
+        Assert.Null(GameObject.Find("Axe(Clone)"));
+        Engine.RunFor(0.3f);
+        Assert.NotNull(GameObject.Find("Axe(Clone)"));
+        Assert.Equal(100, hp.GetCurrentHp());
+        Engine.RunFor(1f);
+        Assert.Equal(70, hp.GetCurrentHp());
+        Assert.Null(GameObject.Find("Axe(Clone)"));
+
+        hp.transform.position = new Vector3(0f, 1f, 6f);
+        Engine.RunFor(1f);
+        Assert.InRange(hangMan.transform.position.z, 14.5f, 15.5f);
+        Engine.RunFor(3.5f);
+        Assert.InRange(hangMan.transform.position.z, 8.5f, 9f);
+        Assert.Equal(40, hp.GetCurrentHp());
+
+        hangMan.TakeDamage(375, hangMan.transform.position);
+        Assert.False(Bone(hangMan.gameObject).isKinematic);
+        Assert.True(Bone(hangMan.gameObject).gameObject.activeInHierarchy);
+        Assert.False(hangMan.mainAxe.activeSelf);
+        Engine.RunFor(8f);
+        Assert.Equal(40, hp.GetCurrentHp());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
