@@ -206,12 +206,7 @@ namespace UnityEngine
         internal static void Frame(float dt)
         {
             Time.BeginFrame(dt);
-            foreach (Component c in componentsInOrder.ToList())
-            {
-                if (c.started || !Runs(c) || !c.enableSent) continue;
-                c.started = true;
-                Messages.Send(c, "Start");
-            }
+            RunStarts();
             while (Time.TakeFixedStep())
             {
                 foreach (Component c in componentsInOrder.ToList())
@@ -220,6 +215,8 @@ namespace UnityEngine
                 RunCoroutines(Phase.Fixed);
                 Time.EndFixedStep();
             }
+            // Components enabled by the fixed steps (physics messages) start before this frame's Update.
+            RunStarts();
             foreach (Component c in componentsInOrder.ToList())
             {
                 if (!Runs(c)) continue;
@@ -236,6 +233,16 @@ namespace UnityEngine
             Screen.ApplyPending();
             SceneManager.DoPendingLoad();
             Input.EndFrame();
+        }
+
+        static void RunStarts()
+        {
+            foreach (Component c in componentsInOrder.ToList())
+            {
+                if (c.started || !Runs(c) || !c.enableSent) continue;
+                c.started = true;
+                Messages.Send(c, "Start");
+            }
         }
 
         static void RunInvokes()
