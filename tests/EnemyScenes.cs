@@ -37,12 +37,12 @@ public static class EnemyScenes
         ground.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
     }
 
-    // The enemy's root (animator, body, collider) facing -z, and its model child with one ragdoll bone.
+    // The enemy's root (animator, body, collider) facing +x, across the player's way, and its model child with one ragdoll bone.
     public static GameObject Enemy(string name, Vector3 position, string model)
     {
         var enemy = new GameObject(name);
         enemy.transform.position = position;
-        enemy.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        enemy.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         enemy.AddComponent<Animator>();
         enemy.AddComponent<Rigidbody>().isKinematic = true;
         var body = enemy.AddComponent<BoxCollider>();

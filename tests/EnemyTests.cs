@@ -38,8 +38,8 @@ public class EnemyTests
             cowboy.cowboyGun = GunOf<Gun>(enemy).gameObject;
         });
         Engine.RunFor(1f);
-        float z = cowboy.transform.position.z;
-        Assert.InRange(z, 8f, 9.5f);
+        Assert.InRange(cowboy.transform.position.z, 8f, 9.5f);
+        Assert.True(Vector3.Dot(cowboy.transform.forward, Vector3.back) > 0.95f);
         Assert.True(cowboy.GetComponent<Animator>().GetBool("isMoving"));
         Engine.RunFor(1.5f);
         Assert.InRange(cowboy.transform.position.z, 4.5f, 5.2f);
@@ -127,6 +127,7 @@ public class EnemyTests
         });
         Engine.RunFor(1f);
         Assert.InRange(skeleton.transform.position.z, 12.5f, 14f);
+        Assert.True(Vector3.Dot(skeleton.transform.forward, Vector3.back) > 0.95f);
         Engine.RunFor(1f);
         Assert.InRange(skeleton.transform.position.z, 9.8f, 10f);
         Assert.Equal(0f, sand.color.a);
@@ -264,5 +265,71 @@ public class EnemyTests
         Engine.RunFor(8f);
         Assert.Equal(40, hp.GetCurrentHp());
         Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void EnemiesPhantomsAndPropsTakeHitsAndGoWhenSpent()
+    {
+        EnemyHealth2 enemy = null;
+        GameObject ragdoll = null;
+        Fantom fantom = null;
+        Fantom2 fantom2 = null;
+        FlyingFantom flying = null;
+        DestructibleCan can = null;
+        DestructibleBottle bottle = null;
+        Load(() =>
+        {
+            Ground();
+            enemy = Enemy("Enemy", new Vector3(0f, 0f, 5f), null).AddComponent<EnemyHealth2>();
+            enemy.bloodEffect = Blood();
+            ragdoll = new GameObject("EnemyRagdoll");
+            ragdoll.SetActive(false);
+            enemy.ragdoll = ragdoll;
+            new GameObject("Debug").AddComponent<TestDamage>().enemyHealth = enemy;
+            fantom = new GameObject("Fantom").AddComponent<Fantom>();
+            fantom2 = new GameObject("Fantom2").AddComponent<Fantom2>();
+            flying = new GameObject("FlyingFantom").AddComponent<FlyingFantom>();
+            can = Prop<DestructibleCan>(new Vector3(3f, 0.5f, 0f));
+            bottle = Prop<DestructibleBottle>(new Vector3(-3f, 0.5f, 0f));
+        });
+        Engine.Step();
+        Engine.Tap(KeyCode.L);
+        Engine.Step();
+        Assert.Equal(90, enemy.health);
+        Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
+        enemy.TakeDamage(95, enemy.transform.position);
+        Assert.False(enemy.gameObject.activeSelf);
+        Assert.False(enemy.GetComponent<Animator>().enabled);
+        Assert.True(ragdoll.activeSelf);
+
+        fantom.TakeDamage(60, Vector3.zero);
+        Assert.Equal(40, fantom.currentHealthFantom);
+        fantom.TakeDamage(60, Vector3.zero);
+        Assert.False(fantom.gameObject.activeSelf);
+        fantom2.TakeDamage(100, Vector3.zero);
+        flying.TakeDamage(100, Vector3.zero);
+        Engine.RunFor(0.4f);
+        Assert.True(fantom2.gameObject.activeSelf && flying.gameObject.activeSelf);
+        Engine.RunFor(0.2f);
+        Assert.False(fantom2.gameObject.activeSelf || flying.gameObject.activeSelf);
+
+        can.TakeDamage(40, can.transform.position, new Vector3(0f, 0f, 4f));
+        bottle.TakeDamage(40, bottle.transform.position, new Vector3(0f, 0f, 4f));
+        Engine.RunFor(0.25f);
+        Assert.True(can.transform.position.z > 0.5f && bottle.transform.position.z > 0.5f);
+        can.TakeDamage(60, can.transform.position, Vector3.zero);
+        bottle.TakeDamage(10, bottle.transform.position, Vector3.zero);
+        Engine.Step();
+        Assert.True(can == null && bottle == null);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    static T Prop<T>(Vector3 position) where T : Component
+    {
+        var prop = new GameObject(typeof(T).Name);
+        prop.transform.position = position;
+        prop.AddComponent<BoxCollider>().size = new Vector3(0.5f, 1f, 0.5f);
+        prop.AddComponent<Rigidbody>();
+        return prop.AddComponent<T>();
     }
 }
