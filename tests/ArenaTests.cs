@@ -36,8 +36,7 @@ public class ArenaTests
         Transform left = null, right = null;
         Load(() =>
         {
-            Ground();
-            player = Player(new Vector3(0f, 1f, -10f));
+            player = Level(new Vector3(0f, 1f, -10f));
             kills = new GameObject("KillCount").AddComponent<TextMeshProUGUI>();
             new GameObject("KillCounter").AddComponent<KillCounter>().killCountText = kills;
             left = Child(new GameObject("Points"), "Left", new Vector3(-5f, 0f, 5f)).transform;
@@ -104,8 +103,7 @@ public class ArenaTests
         PlayerHp player = null;
         Load(() =>
         {
-            Ground();
-            player = Player(new Vector3(0f, 1f, -10f));
+            player = Level(new Vector3(0f, 1f, -10f));
             var spawner = Zone("Spawner", new Vector3(0f, 1f, 0f)).AddComponent<EnemySpawner>();
             spawner.enemyPrefab = Engine.Prefab("Cultist");
             spawner.spawnPoints = new[] { Child(spawner.gameObject, "P1", Vector3.forward * 5f).transform, Child(spawner.gameObject, "P2", Vector3.back * 5f).transform };
@@ -138,8 +136,7 @@ public class ArenaTests
         ParticleSystem lightning = null;
         Load(() =>
         {
-            Ground();
-            hp = Player(new Vector3(0f, 1f, -10f));
+            hp = Level(new Vector3(0f, 1f, -10f));
             passable = HazardZone(hp, new Vector3(0f, 1f, 0f), true);
             solid = HazardZone(hp, new Vector3(10f, 1f, 0f), false);
             var bolt = new GameObject("Lightning");

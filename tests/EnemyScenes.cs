@@ -29,6 +29,13 @@ public static class EnemyScenes
         return hp;
     }
 
+    // The ground with the player standing on it.
+    public static PlayerHp Level(Vector3 playerPosition)
+    {
+        Ground();
+        return Player(playerPosition);
+    }
+
     public static void Ground()
     {
         var ground = new GameObject("Ground");
@@ -55,6 +62,22 @@ public static class EnemyScenes
             bone.AddComponent<Rigidbody>();
             bone.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
         }
+        return enemy;
+    }
+
+    // A level with the player at the origin and one enemy, wired by `wire` as the Inspector wires it.
+    public static T OneEnemy<T>(Vector3 position, string model, out PlayerHp hp, Action<GameObject, T> wire = null) where T : MonoBehaviour
+    {
+        PlayerHp player = null;
+        T enemy = null;
+        Load(() =>
+        {
+            player = Level(new Vector3(0f, 1f, 0f));
+            var root = Enemy(typeof(T).Name, position, model);
+            enemy = root.AddComponent<T>();
+            wire?.Invoke(root, enemy);
+        });
+        hp = player;
         return enemy;
     }
 

@@ -26,16 +26,10 @@ public class EnemyTests
     [Fact]
     public void ACowboyWalksInShootsThePlayerAndGoesRagdollAtZero()
     {
-        PlayerHp hp = null;
-        Cowboy cowboy = null;
-        Load(() =>
+        var cowboy = OneEnemy<Cowboy>(new Vector3(0f, 0f, 12f), "Model.002", out PlayerHp hp, (enemy, c) =>
         {
-            Ground();
-            hp = Player(new Vector3(0f, 1f, 0f));
-            var enemy = Enemy("Cowboy", new Vector3(0f, 0f, 12f), "Model.002");
-            cowboy = enemy.AddComponent<Cowboy>();
-            cowboy.bloodEffectPrefab = Blood();
-            cowboy.cowboyGun = GunOf<Gun>(enemy).gameObject;
+            c.bloodEffectPrefab = Blood();
+            c.cowboyGun = GunOf<Gun>(enemy).gameObject;
         });
         Engine.RunFor(1f);
         Assert.InRange(cowboy.transform.position.z, 8f, 9.5f);
@@ -62,14 +56,8 @@ public class EnemyTests
     [Fact]
     public void TheMiniBossShootsThroughItsGunItsBarEasesDownAndItsDeathSequenceSwitchesItOff()
     {
-        PlayerHp hp = null;
-        CowboyMiniBoss boss = null;
-        Load(() =>
+        var boss = OneEnemy<CowboyMiniBoss>(new Vector3(0f, 0f, 5f), "Model.002", out PlayerHp hp, (enemy, boss) =>
         {
-            Ground();
-            hp = Player(new Vector3(0f, 1f, 0f));
-            var enemy = Enemy("CowboyMiniBoss", new Vector3(0f, 0f, 5f), "Model.002");
-            boss = enemy.AddComponent<CowboyMiniBoss>();
             boss.cowboyMiniBossGun = GunOf<GunMiniBoss>(enemy).gameObject;
             var canvas = new GameObject("BossCanvas", typeof(RectTransform));
             boss.healthBarUI = Child(canvas, "HealthBar", Vector3.zero);
@@ -103,18 +91,12 @@ public class EnemyTests
     [Fact]
     public void ASkeletonWalksInFiresBlindingSandDashesBackAndGoesRagdoll()
     {
-        PlayerHp hp = null;
-        Skeleton skeleton = null;
         Image sand = null;
-        Load(() =>
+        var skeleton = OneEnemy<Skeleton>(new Vector3(0f, 0f, 20f), "Model.010", out PlayerHp hp, (enemy, skeleton) =>
         {
-            Ground();
-            hp = Player(new Vector3(0f, 1f, 0f));
-            sand = Child(hp.hpBar.transform.parent.gameObject, "SandEffect", Vector3.zero).AddComponent<Image>();
+            sand = Child(GameObject.Find("Canvas"), "SandEffect", Vector3.zero).AddComponent<Image>();
             sand.gameObject.AddComponent<SandEffectScript>();
-            hp.sandEfect = sand.gameObject;
-            var enemy = Enemy("Skeleton", new Vector3(0f, 0f, 20f), "Model.010");
-            skeleton = enemy.AddComponent<Skeleton>();
+            Object.FindObjectOfType<PlayerHp>().sandEfect = sand.gameObject;
             skeleton.whatIsGround = LayerMask.GetMask("whatIsGround");
             skeleton.screenSandEffectPrefab = sand.gameObject;
             skeleton.projectilePrefab = Engine.Prefab("SandBullet", root =>
@@ -152,22 +134,12 @@ public class EnemyTests
 
     // A cultist whose pivot stands at the player's height (its agent's base offset), the attack area before it.
     static T Cultist<T>(out PlayerHp hp, string model = "Model.012") where T : MonoBehaviour
-    {
-        PlayerHp player = null;
-        T cultist = null;
-        Load(() =>
+        => OneEnemy<T>(new Vector3(0f, 1f, 10f), model, out hp, (enemy, cultist) =>
         {
-            Ground();
-            player = Player(new Vector3(0f, 1f, 0f));
-            var enemy = Enemy(typeof(T).Name, new Vector3(0f, 1f, 10f), model);
-            cultist = enemy.AddComponent<T>();
             var attack = Child(enemy, "AttackObject", new Vector3(0f, 0f, 1f));
             attack.AddComponent<BoxCollider>().isTrigger = true;
             typeof(T).GetField("attackObject")?.SetValue(cultist, attack);
         });
-        hp = player;
-        return cultist;
-    }
 
     [Fact]
     public void ASectarianChasesOnItsAgentStrikesEveryTwoSecondsAndDies()
@@ -223,14 +195,8 @@ public class EnemyTests
     [Fact]
     public void TheSandHangManThrowsItsAxeFromAfarSwingsUpCloseAndDiesForGood()
     {
-        PlayerHp hp = null;
-        SandHangMan hangMan = null;
-        Load(() =>
+        var hangMan = OneEnemy<SandHangMan>(new Vector3(0f, 0f, 18f), "Model.002", out PlayerHp hp, (enemy, hangMan) =>
         {
-            Ground();
-            hp = Player(new Vector3(0f, 1f, 0f));
-            var enemy = Enemy("SandHangMan", new Vector3(0f, 0f, 18f), "Model.002");
-            hangMan = enemy.AddComponent<SandHangMan>();
             hangMan.bloodEffectPrefab = Blood();
             hangMan.mainAxe = Child(enemy, "HeldAxe", new Vector3(0.5f, 1f, 0.3f));
             hangMan.mainAxe.AddComponent<Axe>();
