@@ -26,14 +26,14 @@ public class ArenaTests
 
     static void Kill(GameObject ghost) => ghost.GetComponent<Fantom2>().TakeDamage(100, Vector3.zero);
 
-    [Fact]
-    public void TheArenaLocksSpawnsWavesCountsEachKillOnceAndOpensInSlowMotion()
+    PlayerHp player;
+    GameObject a, b, c, wall;
+    TMP_Text kills;
+    Transform left, right;
+
+    // Two waves of ghosts (A and B, then C) behind a wall that rises on entry.
+    void Arena(int requiredKillsForWalls)
     {
-        PlayerHp player = null;
-        EnemyActivator activator = null;
-        GameObject a = null, b = null, c = null, wall = null;
-        TMP_Text kills = null;
-        Transform left = null, right = null;
         Load(() =>
         {
             player = Level(new Vector3(0f, 1f, -10f));
@@ -45,7 +45,7 @@ public class ArenaTests
             wall = new GameObject("Wall");
             wall.AddComponent<BoxCollider>();
             wall.SetActive(false);
-            activator = Zone("Activator", new Vector3(0f, 1f, 0f)).AddComponent<EnemyActivator>();
+            var activator = Zone("Activator", new Vector3(0f, 1f, 0f)).AddComponent<EnemyActivator>();
             activator.enemyWaves = new[]
             {
                 new EnemyActivator.EnemyWave { enemies = new[] { a, b }, spawnPoints = new[] { left, right } },
@@ -54,8 +54,14 @@ public class ArenaTests
             activator.walls = new[] { new EnemyActivator.WallSetup { wall = wall, effectSpawnPoints = new[] { wall.transform } } };
             activator.wallEffect = Engine.Prefab("WallEffect", root => root.AddComponent<ParticleSystem>()).GetComponent<ParticleSystem>();
             activator.spawnEffect = Engine.Prefab("SpawnEffect", root => root.AddComponent<ParticleSystem>()).GetComponent<ParticleSystem>();
-            activator.requiredKillsForWalls = 3;
+            activator.requiredKillsForWalls = requiredKillsForWalls;
         });
+    }
+
+    [Fact]
+    public void TheArenaLocksSpawnsWavesCountsEachKillOnceAndOpensInSlowMotion()
+    {
+        Arena(3);
         Engine.Step(2);
         Assert.Equal("0", kills.text);
         player.transform.position = new Vector3(0f, 1f, 0f);
@@ -95,6 +101,24 @@ public class ArenaTests
         Assert.True(slowest <= 0.21f);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheRequiredKillsDropTheWallsMidWaveWithoutTheSlowMotion()
+    {
+        Arena(1);
+        Engine.Step(2);
+        player.transform.position = new Vector3(0f, 1f, 0f);
+        Engine.RunFor(0.5f);
+        Assert.True(wall.activeSelf);
+        Kill(a);
+        Engine.Step();
+        Assert.False(wall.activeSelf);
+        Assert.True(b.activeSelf);
+        Assert.False(c.activeSelf);
+        Engine.RunFor(0.5f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal("1", kills.text);
     }
 
     [Fact]

@@ -54,6 +54,24 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ACowboyOnlyTurnsBeyondItsVisionAndHoldsFireWhenThePlayerLeavesDuringItsAim()
+    {
+        var cowboy = OneEnemy<Cowboy>(new Vector3(0f, 0f, 20f), "Model.002", out PlayerHp hp, (enemy, c) => c.cowboyGun = GunOf<Gun>(enemy).gameObject);
+        Engine.RunFor(3f);
+        Assert.Equal(20f, cowboy.transform.position.z);
+        Assert.True(Vector3.Dot(cowboy.transform.forward, Vector3.back) > 0.95f);
+        Assert.Null(GameObject.Find("Bullet_Clone"));
+
+        hp.transform.position = new Vector3(0f, 1f, 16f);
+        Engine.RunFor(0.5f);
+        hp.transform.position = new Vector3(0f, 1f, -10f);
+        Engine.RunFor(2f);
+        Assert.Null(GameObject.Find("Bullet_Clone"));
+        Assert.Equal(100, hp.GetCurrentHp());
+        Assert.Contains("Warning: Игрок вышел за пределы радиуса видимости.", Engine.Log);
+    }
+
+    [Fact]
     public void TheMiniBossShootsThroughItsGunItsBarEasesDownAndItsDeathSequenceSwitchesItOff()
     {
         var boss = OneEnemy<CowboyMiniBoss>(new Vector3(0f, 0f, 5f), "Model.002", out PlayerHp hp, (enemy, boss) =>
