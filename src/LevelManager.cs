@@ -11,6 +11,7 @@ public class LevelManager : MonoBehaviour
     public Button[] levelButtons;  // Массив кнопок
     public Image[] rankSprites;    // Массив изображений рангов
     public Transform[] spawnPoints;  // Массив точек спавна для рангов
+    private Sprite[] rankTable;      // Rank sprites as set in the Inspector, read before the badges are changed
 
     void Start()
     {
@@ -79,6 +80,7 @@ public class LevelManager : MonoBehaviour
 
     void UpdateLevelProgress()
     {
+        rankTable = System.Array.ConvertAll(rankSprites, r => r.sprite);
         for (int i = 0; i < levelButtons.Length; i++)
         {
             int isCompleted = PlayerPrefs.GetInt("Level" + (i + 1) + "Completed", 0);
@@ -92,7 +94,7 @@ public class LevelManager : MonoBehaviour
                 if (rankSprite == null)
                 {
                     // An out-of-range rank falls back to the last sprite, which should be E.
-                    rankSprite = rankSprites[rankSprites.Length - 1].sprite; // Ранг E по умолчанию
+                    rankSprite = rankTable[rankTable.Length - 1]; // Ранг E по умолчанию
                 }
                 rankSprites[i].sprite = rankSprite;
 
@@ -121,14 +123,14 @@ public class LevelManager : MonoBehaviour
         // The rank is used as the index, so rankSprites needs at least 8 entries.
         switch (rank)
         {
-            case 0: return rankSprites[0].sprite;
-            case 1: return rankSprites[1].sprite;
-            case 2: return rankSprites[2].sprite;
-            case 3: return rankSprites[3].sprite;
-            case 4: return rankSprites[4].sprite;
-            case 5: return rankSprites[5].sprite;
-            case 6: return rankSprites[6].sprite;
-            case 7: return rankSprites[7].sprite;  // Rank E
+            case 0: return rankTable[0];
+            case 1: return rankTable[1];
+            case 2: return rankTable[2];
+            case 3: return rankTable[3];
+            case 4: return rankTable[4];
+            case 5: return rankTable[5];
+            case 6: return rankTable[6];
+            case 7: return rankTable[7];  // Rank E
 
             default: return null;
         }
