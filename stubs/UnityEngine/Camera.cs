@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public static Camera main => World.FindAll(typeof(Camera), false, false).Cast<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+        public static Camera main => World.FindAll(typeof(Camera), false, false).Cast<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;

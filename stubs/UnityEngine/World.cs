@@ -52,7 +52,7 @@ namespace UnityEngine
                 if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (Component c in go.components.ToList())
-                    if (!c.destroyed && type.IsInstanceOfType(c) && (includeInactive || c.IsEnabled)) yield return c;
+                    if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
             }
         }
 
