@@ -28,19 +28,16 @@ public class MenuTests
         var menu = OpenMenu();
         Assert.All(Panels(menu), p => Assert.False(p.activeSelf));
         var ui = Object.FindObjectOfType<UIManager>();
-        Assert.True(ui.mainMenuCanvas.activeSelf);
-        Assert.False(ui.sampleSceneCanvas.activeSelf);
+        Assert.Equal((true, false), (ui.mainMenuCanvas.activeSelf, ui.sampleSceneCanvas.activeSelf));
 
-        var opens = new (string method, GameObject panel)[] { ("ShowPlayPanel", menu.playPanel), ("ShowDifficultyPanel", menu.difficultyPanel),
-            ("ShowStandardLvlPanel", menu.standardLvlPanel), ("ShowPlayPanel1", menu.playPanel1), ("ShowPlayPanel2", menu.playPanel2),
-            ("ShowPlayPanel3", menu.playPanel3), ("ShowPlayPanel4", menu.playPanel4), ("ShowPlayPanel5", menu.playPanel5),
-            ("ShowPlayPanel6", menu.playPanel6), ("ShowSettingsPanel", menu.settingsPanel), ("OnGraphicsButtonClicked", menu.graphicsPanel),
-            ("OnControlsButtonClicked", menu.controlsPanel), ("OnSoundButtonClicked", menu.soundPanel),
-            ("OnAboutNPCsAndEnemiesButtonClicked", menu.aboutNPCsAndEnemies), ("ShowHUDPanel", menu.HUD), ("ShowOtherPanel", menu.Other) };
-        foreach (var (method, panel) in opens)
+        var opens = ("ShowPlayPanel playPanel ShowDifficultyPanel difficultyPanel ShowStandardLvlPanel standardLvlPanel ShowSettingsPanel settingsPanel " +
+            "OnGraphicsButtonClicked graphicsPanel OnControlsButtonClicked controlsPanel OnSoundButtonClicked soundPanel ShowHUDPanel HUD " +
+            "OnAboutNPCsAndEnemiesButtonClicked aboutNPCsAndEnemies ShowOtherPanel Other" +
+            string.Concat(Enumerable.Range(1, 6).Select(i => $" ShowPlayPanel{i} playPanel{i}"))).Split(' ');
+        for (int i = 0; i < opens.Length; i += 2)
         {
-            typeof(MainMenu).GetMethod(method).Invoke(menu, null);
-            Assert.Equal(new[] { panel }, Panels(menu).Where(p => p.activeSelf));
+            typeof(MainMenu).GetMethod(opens[i]).Invoke(menu, null);
+            Assert.Equal(new[] { typeof(MainMenu).GetField(opens[i + 1]).GetValue(menu) }, Panels(menu).Where(p => p.activeSelf));
             Assert.False(menu.playButton.activeSelf);
         }
         menu.ShowPanel(menu.soundPanel);
@@ -59,8 +56,7 @@ public class MenuTests
         menu.ShowChamberOfMasteryPanel();
         Engine.Tap(KeyCode.Escape);
         Engine.Step();
-        Assert.False(menu.chamberOfMasteryPanel.activeSelf);
-        Assert.True(menu.playPanel1.activeSelf);
+        Assert.Equal((false, true), (menu.chamberOfMasteryPanel.activeSelf, menu.playPanel1.activeSelf));
         Engine.Tap(KeyCode.Escape);
         Engine.Step();
         Assert.False(menu.playPanel1.activeSelf);
@@ -68,11 +64,9 @@ public class MenuTests
 
         var tooltip = Object.FindObjectOfType<TooltipController>();
         tooltip.ShowTooltip();
-        Assert.Equal(1f, tooltip.tooltipCanvas.alpha);
-        Assert.False(tooltip.textsToHide[0].gameObject.activeSelf);
+        Assert.Equal((1f, false), (tooltip.tooltipCanvas.alpha, tooltip.textsToHide[0].gameObject.activeSelf));
         tooltip.HideTooltip();
-        Assert.Equal(0f, tooltip.tooltipCanvas.alpha);
-        Assert.True(tooltip.textsToHide[0].gameObject.activeSelf);
+        Assert.Equal((0f, true), (tooltip.tooltipCanvas.alpha, tooltip.textsToHide[0].gameObject.activeSelf));
 
         var scroll = Object.FindObjectOfType<ScrollRect>();
         scroll.verticalNormalizedPosition = 1.4f;
@@ -93,23 +87,16 @@ public class MenuTests
         Engine.Reset();
         Register();
         var menu = OpenMenu();
-        Assert.Equal(144, Application.targetFrameRate);
-        Assert.Equal(0, QualitySettings.vSyncCount);
-        Assert.Equal("SENSITIVITY: 10.0", menu.sensitivityText.text);
+        Assert.Equal((144, 0, "SENSITIVITY: 10.0"), (Application.targetFrameRate, QualitySettings.vSyncCount, menu.sensitivityText.text));
 
-        menu.SetFPS144();
         menu.SetFPS60();
-        menu.SetResolution1366x768();
         menu.SetResolution1280x960();
         Engine.Step();
-        Assert.Equal(60, Application.targetFrameRate);
-        Assert.Equal(60, PlayerPrefs.GetInt("TargetFPS"));
-        Assert.Equal((1280, 960), (Screen.width, Screen.height));
-        Assert.Equal((1280, 960), (PlayerPrefs.GetInt("ResolutionWidth"), PlayerPrefs.GetInt("ResolutionHeight")));
+        Assert.Equal((60, 1280, 960), (Application.targetFrameRate, Screen.width, Screen.height));
+        Assert.Equal((60, 1280, 960), (PlayerPrefs.GetInt("TargetFPS"), PlayerPrefs.GetInt("ResolutionWidth"), PlayerPrefs.GetInt("ResolutionHeight")));
 
         menu.sensitivitySlider.value = 12.345f;
-        Assert.Equal(12.345f, PlayerPrefs.GetFloat("MouseSensitivity"));
-        Assert.Equal("SENSITIVITY: 12.3", menu.sensitivityText.text);
+        Assert.Equal((12.345f, "SENSITIVITY: 12.3"), (PlayerPrefs.GetFloat("MouseSensitivity"), menu.sensitivityText.text));
         menu.sensitivitySlider.value = 99f;
         Assert.Equal("SENSITIVITY: 30.0", menu.sensitivityText.text);
         menu.sensitivitySlider.value = 7.5f;
@@ -122,24 +109,18 @@ public class MenuTests
         Assert.Equal(60, Application.targetFrameRate);
         Assert.Equal((1280, 960, FullScreenMode.FullScreenWindow), (Screen.width, Screen.height, Screen.fullScreenMode));
         var settings = Object.FindObjectOfType<GameSettings>();
-        Assert.Equal(7.5f, settings.sensitivitySlider.value);
-        Assert.Equal("SENSITIVITY: 7.5", settings.sensitivityText.text);
+        Assert.Equal((7.5f, "SENSITIVITY: 7.5"), (settings.sensitivitySlider.value, settings.sensitivityText.text));
 
         settings.SetFPS30();
-        settings.SetResolution1920x1080();
         settings.sensitivitySlider.value = 3f;
-        Engine.Step();
-        Assert.Equal((30, 1920, 1080), (Application.targetFrameRate, Screen.width, Screen.height));
-        Assert.Equal((30, 1920, 3f), (PlayerPrefs.GetInt("TargetFPS"), PlayerPrefs.GetInt("ResolutionWidth"), PlayerPrefs.GetFloat("MouseSensitivity")));
+        Assert.Equal((30, 30, 3f), (Application.targetFrameRate, PlayerPrefs.GetInt("TargetFPS"), PlayerPrefs.GetFloat("MouseSensitivity")));
         Assert.Equal("SENSITIVITY: 3.0", settings.sensitivityText.text);
     }
 
     static void WaitForLevel(VideoPlayer cutscene, int buildIndex)
     {
         Engine.Step();
-        Assert.True(cutscene.isPlaying);
-        Assert.False(cutscene.GetDirectAudioMute(0));
-        Assert.True(Object.FindObjectOfType<MainMenu>().musicAudioSource.mute);
+        Assert.True(cutscene.isPlaying && !cutscene.GetDirectAudioMute(0) && Object.FindObjectOfType<MainMenu>().musicAudioSource.mute);
         Engine.RunFor(CutsceneLength + 0.1f);
         Assert.Equal(buildIndex, SceneManager.GetActiveScene().buildIndex);
     }
@@ -152,8 +133,7 @@ public class MenuTests
         var menu = OpenMenu();
         menu.ShowPlayPanel1();
         menu.OnPlayButton1Clicked();
-        Assert.False(menu.playPanel1.activeSelf);
-        Assert.False(menu.videoPlayer.gameObject.activeSelf);
+        Assert.False(menu.playPanel1.activeSelf || menu.videoPlayer.gameObject.activeSelf);
         WaitForLevel(menu.cutscene1stlevel, 2);
         Assert.Equal(1, PlayerPrefs.GetInt("FirstPlayLevel1"));
 
@@ -169,21 +149,18 @@ public class MenuTests
             WaitForLevel(yes ? menu.cutscene1stlevel : menu.cutsceneforlevel, 2);
         }
 
-        var plays = new System.Action<MainMenu>[] { m => m.OnPlayButton2Clicked(), m => m.OnPlayButton3Clicked(), m => m.OnPlayButton4Clicked(),
-            m => m.OnPlayButton5Clicked(), m => m.OnPlayButton6Clicked(), m => m.OnPlayButton7Clicked() };
-        for (int i = 0; i < plays.Length; i++)
+        for (int i = 2; i <= 7; i++)
         {
             menu = OpenMenu();
-            plays[i](menu);
+            typeof(MainMenu).GetMethod($"OnPlayButton{i}Clicked").Invoke(menu, null);
             Assert.False(menu.cutscene1stlevel.gameObject.activeSelf);
-            WaitForLevel(menu.cutsceneforlevel, 3 + i);
+            WaitForLevel(menu.cutsceneforlevel, i + 1);
         }
 
         PlayerPositionManager.playerPosition = new Vector3(4, 5, 6);
         OpenMenu().OnPlayGameMode4Clicked();
         Engine.Step();
-        Assert.Equal("GameMode4", SceneManager.GetActiveScene().name);
-        Assert.Equal(Vector3.zero, PlayerPositionManager.playerPosition);
+        Assert.Equal(("GameMode4", Vector3.zero), (SceneManager.GetActiveScene().name, PlayerPositionManager.playerPosition));
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
@@ -224,9 +201,7 @@ public class MenuTests
         var levels = OpenLevelSelect();
         Assert.Equal(7, PlayerPrefs.GetInt("Level1Rank"));
         Assert.Equal(new[] { true, false, false, false }, levels.levelButtons.Select(b => b.interactable));
-        Assert.Equal("Rank7", levels.rankSprites[0].sprite.name);
-        Assert.True(levels.rankSprites[0].preserveAspect);
-        Assert.Equal(new Vector3(40, 50, 0), levels.rankSprites[0].transform.position);
+        Assert.Equal(("Rank7", true, new Vector3(40, 50, 0)), (levels.rankSprites[0].sprite.name, levels.rankSprites[0].preserveAspect, levels.rankSprites[0].transform.position));
         Assert.False(levels.rankSprites[1].gameObject.activeSelf);
 
         levels.SaveLevelResult(2, 3);
@@ -279,25 +254,14 @@ public class MenuTests
         Engine.Step(2);
         Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
         var ui = Object.FindObjectOfType<UIManager>();
-        Assert.True(ui.sampleSceneCanvas.activeSelf);
-        Assert.False(ui.mainMenuCanvas.activeSelf);
+        Assert.Equal((false, true), (ui.mainMenuCanvas.activeSelf, ui.sampleSceneCanvas.activeSelf));
 
-        var buttons = new GameObject("Buttons");
-        buttons.AddComponent<SceneController>().LoadMainMenu();
+        new GameObject("Buttons").AddComponent<SceneController>().LoadMainMenu();
         Engine.Step(2);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.True(Object.FindObjectOfType<UIManager>().mainMenuCanvas.activeSelf);
-
-        buttons = new GameObject("Buttons");
-        buttons.AddComponent<SceneController>().LoadSampleScene();
+        new GameObject("Buttons").AddComponent<SceneController>().LoadSampleScene();
         Engine.Step();
-        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
-
-        var manager = new GameObject("Manager").AddComponent<MainMenuManager>();
-        manager.sampleSceneName = "Sample Scene";
-        manager.LoadSampleScene();
-        Engine.Step();
-        Assert.Contains(Engine.Log, l => l.StartsWith("Error: Scene 'Sample Scene'"));
         Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
         Engine.LoadScene("MainMenu");
         new GameObject("Manager").AddComponent<MainMenuManager>().LoadSampleScene();

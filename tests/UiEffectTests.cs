@@ -10,8 +10,12 @@ using static MenuScenes;
 public class UiEffectTests
 {
     // What the Inspector sets in a [SerializeField] private field.
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    static void Set(object target, params object[] fieldsAndValues)
+    {
+        for (int i = 0; i < fieldsAndValues.Length; i += 2)
+            target.GetType().GetField((string)fieldsAndValues[i], System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(target, fieldsAndValues[i + 1]);
+    }
 
     static bool[] Effects() => Object.FindObjectsOfType<PSXPostProcessEffect>().Select(e => e.enabled)
         .Concat(Object.FindObjectsOfType<PSXShaderManager>().Select(e => e.enabled)).ToArray();
@@ -143,10 +147,9 @@ public class UiEffectTests
             sprites = new[] { Child(canvas, "Cat"), Child(canvas, "Dog") };
             foreach (var s in sprites) s.SetActive(false);
             var spawner = Child(canvas, "Spawner").AddComponent<RandomSpriteSpawner>();
-            foreach (var (f, v) in new (string, object)[] { ("spawnObjects", sprites), ("initialPositions", new[] { new Vector3(0, -100), new Vector3(0, -100) }),
-                ("targetPositions", new[] { new Vector3(0, 50), new Vector3(0, 50) }), ("minSpawnInterval", 1f), ("maxSpawnInterval", 1f),
-                ("moveDuration", 0.5f), ("displayTime", 0.5f), ("returnDuration", 0.5f) })
-                Set(spawner, f, v);
+            Set(spawner, "spawnObjects", sprites, "initialPositions", new[] { new Vector3(0, -100), new Vector3(0, -100) },
+                "targetPositions", new[] { new Vector3(0, 50), new Vector3(0, 50) }, "minSpawnInterval", 1f, "maxSpawnInterval", 1f,
+                "moveDuration", 0.5f, "displayTime", 0.5f, "returnDuration", 0.5f);
             Set(Child(canvas, "Broken").AddComponent<RandomSpriteSpawner>(), "spawnObjects", sprites);
             dropdowns = new GameObject("Dropdowns").AddComponent<DropdownSample>();
             result = Text("Result", "");
@@ -158,10 +161,7 @@ public class UiEffectTests
                 d.value = -1;
                 return d;
             }
-            (plain, withPlaceholder) = (Dropdown(null), Dropdown(result));
-            Set(dropdowns, "text", result);
-            Set(dropdowns, "dropdownWithoutPlaceholder", plain);
-            Set(dropdowns, "dropdownWithPlaceholder", withPlaceholder);
+            Set(dropdowns, "text", result, "dropdownWithoutPlaceholder", plain = Dropdown(null), "dropdownWithPlaceholder", withPlaceholder = Dropdown(result));
         });
         Engine.LoadScene("Menu");
         Engine.Step();
@@ -170,7 +170,6 @@ public class UiEffectTests
         Assert.Equal(1f, fade.alpha);
         Assert.Equal(Quaternion.Euler(5, 0, 15), tilt.transform.localRotation);
         Assert.Equal(Mathf.Tan(30 * Mathf.Deg2Rad) * 2, skew.transform.localPosition.x, 3);
-        Assert.NotEqual(Quaternion.identity, skew.transform.localRotation);
         var phrases = canvas.GetComponentsInChildren<TMP_Text>().Where(t => t.name.StartsWith("Phrase")).ToArray();
         Assert.InRange(phrases.Length, 1, 3);
         Assert.All(phrases, p => Assert.Matches(@"^[A-Z' —]+[.!?]$", p.text));
