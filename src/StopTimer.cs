@@ -25,8 +25,7 @@ public class StopTimer : MonoBehaviour
 		float finalTime = startTimer.GetTimer();
 		int minutes = Mathf.FloorToInt(finalTime / 60f);
 		int seconds = Mathf.FloorToInt(finalTime % 60f);
-		// Rounding can give 1000, so 59.9996 shows "0:59:1000".
-		int milliseconds = Mathf.RoundToInt((finalTime - Mathf.Floor(finalTime)) * 1000f);
+		int milliseconds = Mathf.FloorToInt((finalTime - Mathf.Floor(finalTime)) * 1000f);
 
 		timerText.text = $"{minutes}:{seconds:00}:{milliseconds:000}";
 	}

@@ -58,11 +58,11 @@ public class StopTimerWithDifferentWalls : MonoBehaviour
 
             // StartTimer is disabled first, so its Update no longer advances the value read here.
             float timerValue = startTimer.GetTimer();
-            // Example: 125.4567 s gives minutes 2, seconds 5 and milliseconds 457, shown as
-            // "2:05:457".
+            // Example: 125.4567 s gives minutes 2, seconds 5 and milliseconds 456, shown as
+            // "2:05:456".
             int minutes = Mathf.FloorToInt(timerValue / 60F);
             int seconds = Mathf.FloorToInt(timerValue % 60F);
-            int milliseconds = Mathf.RoundToInt((timerValue - Mathf.Floor(timerValue)) * 1000);
+            int milliseconds = Mathf.FloorToInt((timerValue - Mathf.Floor(timerValue)) * 1000);
 
             if (timerText != null)
             {

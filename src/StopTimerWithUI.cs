@@ -157,13 +157,13 @@ public class StopTimerWithUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same format as StopTimer; rounding can give 1000 ms here too.
+	/// Same format as StopTimer.
 	/// </summary>
 	private string FormatTime(float time)
 	{
 		int minutes = Mathf.FloorToInt(time / 60f);
 		int seconds = Mathf.FloorToInt(time % 60f);
-		int milliseconds = Mathf.RoundToInt((time - Mathf.Floor(time)) * 1000f);
+		int milliseconds = Mathf.FloorToInt((time - Mathf.Floor(time)) * 1000f);
 		return $"{minutes}:{seconds:00}:{milliseconds:000}";
 	}
 

@@ -1,0 +1,184 @@
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using TMPro;
+using Xunit;
+
+public class LevelFlowTests
+{
+    static readonly Vector3 Spawn = new Vector3(0, 1, 0);
+    static readonly Vector3 FinishLine = new Vector3(0, 1, 40);
+
+    static void Floor() => LevelScenes.Ground(new Vector3(0, -0.5f, 0), new Vector3(20, 1, 100));
+
+    static StartTimer StartLine(Vector3 at)
+    {
+        var start = LevelScenes.Volume<StartTimer>("StartTrigger", at, new Vector3(6, 3, 1));
+        start.timerText = LevelScenes.Text("TimerText");
+        return start;
+    }
+
+    // Runs the level clock on to a time whose milliseconds round up to 1000, like 59.9996 s.
+    static void ClockTo(StartTimer start, float seconds)
+    {
+        Engine.FrameTime = 0.5f;
+        Engine.RunFor(seconds - 1f - start.GetTimer());
+        Engine.FrameTime = seconds - start.GetTimer();
+        Engine.Step();
+        Engine.FrameTime = 0.02f;
+    }
+
+    [Fact]
+    public void TheClockStartsWhenThePlayerWalksInAndTheFinishWritesTheFinalTime()
+    {
+        StartTimer start = null;
+        StopTimer stop = null;
+        PlayerMovement player = null;
+        LevelScenes.Start(() =>
+        {
+            Floor();
+            player = LevelScenes.Player(Spawn);
+            start = StartLine(new Vector3(0, 1, 4));
+            stop = LevelScenes.Volume<StopTimer>("FinishTrigger", FinishLine, new Vector3(6, 3, 1));
+            stop.timerText = LevelScenes.Text("FinalTimeText");
+        });
+        Engine.RunFor(1f);
+        Assert.Equal("0:00:000", start.timerText.text);
+
+        Engine.Press(KeyCode.W);
+        Engine.RunFor(1f);
+        Engine.Release(KeyCode.W);
+        Assert.True(player.transform.position.z > 4f);
+        Assert.Matches(@"^0:00:[1-9]\d\d$", start.timerText.text);
+
+        ClockTo(start, 59.9996f);
+        LevelScenes.MoveTo(player, FinishLine);
+        Assert.Equal("0:59:999", stop.timerText.text);
+        string shown = start.timerText.text;
+        Engine.RunFor(1f);
+        Assert.Equal(shown, start.timerText.text);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    // A level with the results screen as its finish: counters, the level manager and the panel.
+    static StopTimerWithUI ResultsLevel()
+    {
+        Floor();
+        var player = LevelScenes.Player(Spawn);
+        var finish = LevelScenes.Volume<StopTimerWithUI>("FinishTrigger", FinishLine, new Vector3(6, 3, 1));
+        finish.startTimer = StartLine(Spawn);
+        finish.playerMovement = player;
+        var killCounter = new GameObject("KillCounter").AddComponent<KillCounter>();
+        killCounter.killCountText = LevelScenes.Text("KillCountText");
+        finish.killCounter = killCounter;
+        finish.restartCounter = new GameObject("RestartCounter").AddComponent<RestartCounter>();
+        finish.levelManager = new GameObject("LevelManager").AddComponent<LevelManager>();
+        finish.resultPanel = new GameObject("ResultPanel", typeof(RectTransform));
+        Transform panel = finish.resultPanel.transform;
+        finish.timerText = LevelScenes.Text("TimeText", panel);
+        finish.killsText = LevelScenes.Text("KillsText", panel);
+        finish.restartsText = LevelScenes.Text("RestartsText", panel);
+        finish.rankText = LevelScenes.Text("RankText", panel);
+        finish.mainMenuButton = LevelScenes.UiButton("MainMenuButton", panel);
+        finish.mainMenuButton.onClick.AddListener(finish.ReturnToMainMenu);
+        finish.nextLevelButton = LevelScenes.UiButton("NextLevelButton", panel);
+        finish.nextLevelButton.onClick.AddListener(finish.GoToNextLevel);
+        return finish;
+    }
+
+    [Fact]
+    public void TheResultsScreenCountsUpShowsAndSavesTheRankAndLeadsOn()
+    {
+        StopTimerWithUI finish = null;
+        LevelScenes.Start(() => finish = ResultsLevel(), () => finish = ResultsLevel());
+        Assert.False(finish.resultPanel.activeSelf);
+        for (int i = 0; i < 40; i++)
+            finish.killCounter.IncrementKillCount(new GameObject("Enemy" + i));
+        ClockTo(finish.startTimer, 9.9996f);
+        LevelScenes.MoveTo(finish.playerMovement, FinishLine);
+        Assert.True(finish.resultPanel.activeSelf);
+        Assert.False(finish.playerMovement.enabled);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Assert.True(Cursor.visible);
+
+        Engine.RunFor(1.5f);
+        int shownKills = int.Parse(finish.killsText.text);
+        Assert.InRange(shownKills, 1, 39);
+        Engine.RunFor(1.6f);
+        Assert.Equal("0:09:999", finish.timerText.text);
+        Assert.Equal("40", finish.killsText.text);
+        Assert.Equal("0", finish.restartsText.text);
+        Assert.Equal("", finish.rankText.text);
+        Engine.RunFor(1f);
+        Assert.Equal("RANK: SSS", finish.rankText.text);
+        Assert.Equal(0, PlayerPrefs.GetInt("Level1Rank"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Level2Completed"));
+
+        finish.nextLevelButton.onClick.Invoke();
+        Engine.Step(2);
+        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+
+        // Level 1 again, restarted once and finished without kills: rank E, the best rank stays.
+        Engine.LoadScene(2);
+        Engine.Step();
+        finish.playerMovement.RestartLevel();
+        Engine.Step(2);
+        LevelScenes.MoveTo(finish.playerMovement, FinishLine);
+        Engine.RunFor(4.1f);
+        Assert.Equal("1", finish.restartsText.text);
+        Assert.Equal("RANK: E", finish.rankText.text);
+        Assert.Equal(0, PlayerPrefs.GetInt("Level1Rank"));
+
+        finish.mainMenuButton.onClick.Invoke();
+        Engine.Step();
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    static StopTimerWithDifferentWalls WallLevel()
+    {
+        Floor();
+        var player = LevelScenes.Player(Spawn);
+        StartLine(Spawn);
+        new GameObject("KillCounter").AddComponent<KillCounter>().killCountText = LevelScenes.Text("KillCountText");
+        new GameObject("RestartCounter").AddComponent<RestartCounter>();
+        var wall = LevelScenes.Volume<StopTimerWithDifferentWalls>("Wall", FinishLine, new Vector3(6, 3, 1));
+        wall.tag = "WallTrigger2";
+        wall.resultPanel = new GameObject("ResultPanel", typeof(RectTransform));
+        Transform panel = wall.resultPanel.transform;
+        wall.timerText = LevelScenes.Text("TimeText", panel);
+        wall.killsText = LevelScenes.Text("KillsText", panel);
+        wall.restartsText = LevelScenes.Text("RestartsText", panel);
+        wall.mainMenuButton = LevelScenes.UiButton("MainMenuButton", panel);
+        wall.mainMenuButton.onClick.AddListener(wall.ReturnToMainMenu);
+        wall.nextLevelButton = LevelScenes.UiButton("NextLevelButton", panel);
+        wall.nextLevelButton.onClick.AddListener(wall.GoToNextLevel);
+        return wall;
+    }
+
+    [Fact]
+    public void TheWallShowsItsLevelsResultsAndItsButtonsLoadTheLevelAfterOrTheMenu()
+    {
+        StopTimerWithDifferentWalls wall = null;
+        LevelScenes.Start(() => wall = WallLevel(), () => { }, () => wall = WallLevel());
+        var player = Object.FindObjectOfType<PlayerMovement>();
+        ClockTo(Object.FindObjectOfType<StartTimer>(), 9.9996f);
+        LevelScenes.MoveTo(player, FinishLine);
+        Assert.True(wall.resultPanel.activeSelf);
+        Assert.Equal("Level 2 Time: 0:09:999", wall.timerText.text);
+        Assert.Equal("Kills: 0", wall.killsText.text);
+        Assert.Equal("Restarts: 0", wall.restartsText.text);
+        Assert.False(player.enabled);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+
+        // Scene 2 is the code's "Level 2": its next level is scene 4.
+        wall.nextLevelButton.onClick.Invoke();
+        Engine.Step(2);
+        Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
+        wall.mainMenuButton.onClick.Invoke();
+        Engine.Step();
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+}
