@@ -181,4 +181,57 @@ public class LevelFlowTests
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    static void Near(Vector3 expected, Vector3 actual, float within = 0.1f)
+        => Assert.True(Vector3.Distance(expected, actual) < within, $"{actual} is not at {expected}");
+
+    [Fact]
+    public void TeleportsMoveThePlayerToTheirTargetsAndTheSpawnComesFromTheLastScene()
+    {
+        PlayerPositionManager.playerPosition = new Vector3(3, 1, 7);
+        PlayerMovement player = null;
+        TeleportUnderLevel catcher = null;
+        LevelScenes.Start(() =>
+        {
+            Floor();
+            player = LevelScenes.Player(Spawn);
+            new GameObject("PlayerInitializer").AddComponent<PlayerInitializer>().player = player.gameObject;
+            LevelScenes.Volume<Teleport1>("Teleport1", new Vector3(0, 1, 10), new Vector3(4, 3, 1)).Teleport_Point = new Vector3(5, 1, 50);
+            LevelScenes.Volume<TeleportOnTouch>("TeleportOnTouch", new Vector3(0, 1, 20), new Vector3(4, 3, 1));
+            LevelScenes.Volume<TeleportPlayersOnTouch>("TeleportPlayers", new Vector3(0, 1, 30), new Vector3(4, 3, 1))
+                .playerContainer = player.transform;
+            catcher = LevelScenes.Volume<TeleportUnderLevel>("UnderLevel", new Vector3(0, -20, -70), new Vector3(20, 2, 20));
+            catcher.playerContainer = player.transform;
+            catcher.textMeshPro = LevelScenes.Text("MessageText");
+            var teleportTree = new GameObject("Tree").AddComponent<TeleportPlayer>();
+            teleportTree.playerObject = player.gameObject;
+            teleportTree.tree = teleportTree.gameObject;
+            teleportTree.transform.position = new Vector3(10, 1, 60);
+            var tree = new GameObject("TeleportingTree").AddComponent<TreeTeleport>();
+            tree.playerObject = player.gameObject;
+            tree.transform.position = new Vector3(-10, 1, 80);
+        });
+        Near(new Vector3(3, 1, 7), player.transform.position);
+
+        LevelScenes.MoveTo(player, new Vector3(0, 1, 10));
+        Near(new Vector3(5, 1, 50), player.transform.position);
+        LevelScenes.MoveTo(player, new Vector3(0, 1, 20));
+        Near(new Vector3(-2318.493f, -5.916f, -1335.8f), player.transform.position, 0.5f);
+        LevelScenes.MoveTo(player, new Vector3(0, 1, 30));
+        Near(new Vector3(20.6f, 45.581f, -93.807f), player.transform.position, 0.5f);
+        // Both trees send the player to the same spot by the red marker.
+        LevelScenes.MoveTo(player, new Vector3(10, 1, 58));
+        Near(new Vector3(1.52157f, 2.02f, -0.1209154f), player.transform.position, 1.5f);
+        LevelScenes.MoveTo(player, new Vector3(-10, 1, 78));
+        Near(new Vector3(1.52157f, 1f, -0.1209154f), player.transform.position, 1f);
+
+        // Off the edge: the fall ends in the catcher, which puts the player back with a message.
+        LevelScenes.MoveTo(player, new Vector3(0, 1, -70));
+        Engine.RunFor(2.5f);
+        Near(new Vector3(0, 1, 0), player.transform.position, 0.5f);
+        Assert.StartsWith("OH, SORRY", catcher.textMeshPro.text);
+        Engine.RunFor(2f);
+        Assert.Equal("", catcher.textMeshPro.text);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
