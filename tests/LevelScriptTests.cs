@@ -124,4 +124,45 @@ public class LevelScriptTests
         Assert.Equal(1f, byTrigger.textMesh.color.a);
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    static Vector2 Flat(Vector3 v) => new Vector2(v.x, v.z);
+
+    [Fact]
+    public void TheBoatLoopsItsWaypointsAndCarriesThePlayerUntilAJump()
+    {
+        PlayerMovement player = null;
+        BoatMovement boat = null;
+        LevelScenes.Start(() =>
+        {
+            player = LevelScenes.Player(new Vector3(0, 1.5f, 0));
+            var hull = LevelScenes.Ground(Vector3.zero, new Vector3(4, 1, 6));
+            hull.name = "Boat";
+            boat = hull.AddComponent<BoatMovement>();
+            boat.player = player.transform;
+            boat.waypoints = new[] { new Vector3(0, 0, 12), new Vector3(12, 0, 12), Vector3.zero }.Select(at =>
+            {
+                var waypoint = new GameObject("Waypoint").transform;
+                waypoint.position = at;
+                return waypoint;
+            }).ToArray();
+        });
+        Engine.RunFor(1f);
+        Assert.InRange(boat.transform.position.z, 2.5f, 3.5f);
+        Assert.True(Vector2.Distance(Flat(boat.transform.position), Flat(player.transform.position)) < 0.1f);
+
+        Engine.Press(KeyCode.Space);
+        Engine.RunFor(0.3f);
+        var body = player.GetComponent<Rigidbody>();
+        Assert.True(player.transform.position.y > 1.7f);
+        Assert.InRange(body.velocity.z, 1.5f, 3.05f);
+        Engine.Release(KeyCode.Space);
+
+        Engine.RunFor(6.3f);
+        Assert.True(Vector2.Distance(new Vector2(12, 12), Flat(boat.transform.position)) < 1.5f);
+        Engine.RunFor(5.2f);
+        Assert.True(Flat(boat.transform.position).magnitude < 1.5f);
+        Engine.RunFor(1.2f);
+        Assert.InRange(boat.transform.position.z, 1.5f, 4f);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
