@@ -1,5 +1,6 @@
 using StandIn;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
@@ -10,7 +11,6 @@ public class LevelFlowTests
     static readonly Vector3 Spawn = new Vector3(0, 1, 0);
     static readonly Vector3 FinishLine = new Vector3(0, 1, 40);
 
-    static void Floor() => LevelScenes.Ground(new Vector3(0, -0.5f, 0), new Vector3(20, 1, 100));
 
     static StartTimer StartLine(Vector3 at)
     {
@@ -37,7 +37,7 @@ public class LevelFlowTests
         PlayerMovement player = null;
         LevelScenes.Start(() =>
         {
-            Floor();
+            LevelScenes.Floor();
             player = LevelScenes.Player(Spawn);
             start = StartLine(new Vector3(0, 1, 4));
             stop = LevelScenes.Volume<StopTimer>("FinishTrigger", FinishLine, new Vector3(6, 3, 1));
@@ -61,10 +61,21 @@ public class LevelFlowTests
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
+    // The results panel: time, kills and restarts texts, Main Menu and Next Level buttons wired as in the Inspector.
+    static (GameObject, TMP_Text, TMP_Text, TMP_Text, Button, Button) ResultPanel(UnityAction toMenu, UnityAction toNext)
+    {
+        var panel = new GameObject("ResultPanel", typeof(RectTransform));
+        Button menu = LevelScenes.UiButton("MainMenuButton", panel.transform), next = LevelScenes.UiButton("NextLevelButton", panel.transform);
+        menu.onClick.AddListener(toMenu);
+        next.onClick.AddListener(toNext);
+        return (panel, LevelScenes.Text("TimeText", panel.transform), LevelScenes.Text("KillsText", panel.transform),
+            LevelScenes.Text("RestartsText", panel.transform), menu, next);
+    }
+
     // A level with the results screen as its finish: counters, the level manager and the panel.
     static StopTimerWithUI ResultsLevel()
     {
-        Floor();
+        LevelScenes.Floor();
         var player = LevelScenes.Player(Spawn);
         var finish = LevelScenes.Volume<StopTimerWithUI>("FinishTrigger", FinishLine, new Vector3(6, 3, 1));
         finish.startTimer = StartLine(Spawn);
@@ -74,16 +85,9 @@ public class LevelFlowTests
         finish.killCounter = killCounter;
         finish.restartCounter = new GameObject("RestartCounter").AddComponent<RestartCounter>();
         finish.levelManager = new GameObject("LevelManager").AddComponent<LevelManager>();
-        finish.resultPanel = new GameObject("ResultPanel", typeof(RectTransform));
-        Transform panel = finish.resultPanel.transform;
-        finish.timerText = LevelScenes.Text("TimeText", panel);
-        finish.killsText = LevelScenes.Text("KillsText", panel);
-        finish.restartsText = LevelScenes.Text("RestartsText", panel);
-        finish.rankText = LevelScenes.Text("RankText", panel);
-        finish.mainMenuButton = LevelScenes.UiButton("MainMenuButton", panel);
-        finish.mainMenuButton.onClick.AddListener(finish.ReturnToMainMenu);
-        finish.nextLevelButton = LevelScenes.UiButton("NextLevelButton", panel);
-        finish.nextLevelButton.onClick.AddListener(finish.GoToNextLevel);
+        (finish.resultPanel, finish.timerText, finish.killsText, finish.restartsText, finish.mainMenuButton, finish.nextLevelButton)
+            = ResultPanel(finish.ReturnToMainMenu, finish.GoToNextLevel);
+        finish.rankText = LevelScenes.Text("RankText", finish.resultPanel.transform);
         return finish;
     }
 
@@ -138,22 +142,15 @@ public class LevelFlowTests
 
     static StopTimerWithDifferentWalls WallLevel()
     {
-        Floor();
+        LevelScenes.Floor();
         var player = LevelScenes.Player(Spawn);
         StartLine(Spawn);
         new GameObject("KillCounter").AddComponent<KillCounter>().killCountText = LevelScenes.Text("KillCountText");
         new GameObject("RestartCounter").AddComponent<RestartCounter>();
         var wall = LevelScenes.Volume<StopTimerWithDifferentWalls>("Wall", FinishLine, new Vector3(6, 3, 1));
         wall.tag = "WallTrigger2";
-        wall.resultPanel = new GameObject("ResultPanel", typeof(RectTransform));
-        Transform panel = wall.resultPanel.transform;
-        wall.timerText = LevelScenes.Text("TimeText", panel);
-        wall.killsText = LevelScenes.Text("KillsText", panel);
-        wall.restartsText = LevelScenes.Text("RestartsText", panel);
-        wall.mainMenuButton = LevelScenes.UiButton("MainMenuButton", panel);
-        wall.mainMenuButton.onClick.AddListener(wall.ReturnToMainMenu);
-        wall.nextLevelButton = LevelScenes.UiButton("NextLevelButton", panel);
-        wall.nextLevelButton.onClick.AddListener(wall.GoToNextLevel);
+        (wall.resultPanel, wall.timerText, wall.killsText, wall.restartsText, wall.mainMenuButton, wall.nextLevelButton)
+            = ResultPanel(wall.ReturnToMainMenu, wall.GoToNextLevel);
         return wall;
     }
 
@@ -193,7 +190,7 @@ public class LevelFlowTests
         TeleportUnderLevel catcher = null;
         LevelScenes.Start(() =>
         {
-            Floor();
+            LevelScenes.Floor();
             player = LevelScenes.Player(Spawn);
             new GameObject("PlayerInitializer").AddComponent<PlayerInitializer>().player = player.gameObject;
             LevelScenes.Volume<Teleport1>("Teleport1", new Vector3(0, 1, 10), new Vector3(4, 3, 1)).Teleport_Point = new Vector3(5, 1, 50);

@@ -32,6 +32,9 @@ public static class LevelScenes
         return ground;
     }
 
+    // The level's floor: 20 wide, from z -50 to 50, its top at y 0.
+    public static GameObject Floor() => Ground(new Vector3(0, -0.5f, 0), new Vector3(20, 1, 100));
+
     // The player as the level prefab holds it: tagged, a Rigidbody and a capsule, PlayerMovement wired
     // to its orientation, pause menu panels and buttons.
     public static PlayerMovement Player(Vector3 at, Transform parent = null)

@@ -13,7 +13,7 @@ public class LevelScriptTests
 
     static PlayerMovement Level()
     {
-        LevelScenes.Ground(new Vector3(0, -0.5f, 0), new Vector3(20, 1, 100));
+        LevelScenes.Floor();
         return LevelScenes.Player(Spawn);
     }
 
