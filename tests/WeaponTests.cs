@@ -120,4 +120,129 @@ public class WeaponTests
         Assert.Same(held, rig.manager.GetCurrentWeapon());
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    static int Bullets() => Object.FindObjectsOfType<BulletForRevolver1>().Length;
+
+    [Fact]
+    public void TheRevolverShootsBulletsThatHurtEnemiesWithACooldownABurstAndAFlash()
+    {
+        Fantom fantom = null;
+        CowboyMiniBoss boss = null;
+        var rig = WeaponRig.Load(r =>
+        {
+            fantom = WeaponRig.Enemy<Fantom>(new Vector3(0, 0.5f, 6));
+            boss = WeaponRig.Enemy<CowboyMiniBoss>(new Vector3(0, 0.5f, 12));
+        });
+        Engine.Step();
+        Press(KeyCode.Mouse0, 1);
+        Assert.Equal(1, Bullets());
+        Assert.Equal(Color.white, rig.flash.color);
+        Engine.RunFor(0.1f);
+        Assert.Equal(0f, rig.flash.color.a);
+        Engine.RunFor(0.2f);
+        Assert.Equal(0, Bullets());
+        Assert.Equal(40, WeaponRig.Health(fantom));
+        Press(KeyCode.Mouse0, 1);
+        Assert.Equal(0, Bullets());
+
+        Engine.RunFor(0.8f);
+        Engine.Press(KeyCode.Mouse1);
+        Engine.RunFor(0.7f);
+        Assert.Equal(0, Bullets());
+        Engine.RunFor(3f);
+        Engine.Release(KeyCode.Mouse1);
+        Engine.Step();
+        Assert.False(fantom.gameObject.activeSelf);
+        Assert.Equal(300 - 2 * 13, WeaponRig.Health(boss));
+
+        Press(KeyCode.R);
+        Assert.True(rig.weapon1.GetComponent<Animator>().GetBool("StartSpinnerTrigger"));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    static Rigidbody Prop<T>(Vector3 at) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.transform.position = at;
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<Rigidbody>().useGravity = false;
+        go.AddComponent<T>();
+        return go.GetComponent<Rigidbody>();
+    }
+
+    [Fact]
+    public void TheModPartsFireFromTheirOwnButtonsAndBulletsPushCansAndBottles()
+    {
+        EnemyHealth2 enemy = null;
+        Rigidbody can = null, bottle = null;
+        var rig = WeaponRig.Load(r =>
+        {
+            enemy = WeaponRig.Enemy<EnemyHealth2>(new Vector3(0, 0.5f, 6));
+            enemy.health = 200;
+            can = Prop<DestructibleCan>(new Vector3(6, 0.5f, 0));
+            bottle = Prop<DestructibleBottle>(new Vector3(-6, 0.5f, 0));
+        });
+        Press(KeyCode.E);
+        Engine.RunFor(1f);
+        Press(KeyCode.Mouse0);
+        Engine.RunFor(0.5f);
+        Assert.Equal(200 - 80, enemy.health);
+        Press(KeyCode.Mouse1);
+        Press(KeyCode.Mouse1);
+        Engine.RunFor(0.5f);
+        Assert.Equal(200 - 80 - 60, enemy.health);
+
+        rig.player.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Engine.RunFor(0.6f);
+        Press(KeyCode.Mouse1);
+        Engine.RunFor(0.5f);
+        Assert.True(can.velocity.x > 0f);
+        Assert.Equal(100 - 60, can.GetComponent<DestructibleCan>().health);
+        rig.player.transform.rotation = Quaternion.Euler(0, -90, 0);
+        Engine.RunFor(1f);
+        Press(KeyCode.Mouse1);
+        Engine.RunFor(0.5f);
+        Assert.True(bottle == null);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheStandAloneRevolverFiresSingleAndBurstShotsAndTheRayGunLogsItsHit()
+    {
+        Engine.Reset();
+        var bullet = Engine.Prefab("Bullet", b => b.AddComponent<BulletForRevolver1>());
+        Engine.AddScene("Prototype", () =>
+        {
+            var player = new GameObject("Player");
+            var cam = new GameObject("Camera").AddComponent<Camera>();
+            cam.transform.SetParent(player.transform, false);
+            var revolver = new GameObject("Revolver").AddComponent<RevolverController>();
+            revolver.cameraTransform = cam.transform;
+            revolver.bulletPrefab = bullet;
+            revolver.bulletSpawnPoint = revolver.transform;
+            var weapon = new GameObject("Weapon").AddComponent<Weapon>();
+            weapon._cam = cam;
+            weapon.player = player.transform;
+            new GameObject("Wall").AddComponent<BoxCollider>().transform.position = new Vector3(0, 0, 20);
+        });
+        Engine.LoadScene("Prototype");
+        Engine.Step();
+        Assert.Equal(new Vector3(0, 0, 1.5f), Object.FindObjectOfType<RevolverController>().transform.position);
+
+        Press(KeyCode.Mouse0, 1);
+        Assert.Equal(1, Bullets());
+        Assert.Single(Engine.Log, "hit");
+        Press(KeyCode.Mouse1);
+        Assert.Equal(1, Bullets());
+        Engine.RunFor(1f);
+        Press(KeyCode.Mouse1);
+        Engine.RunFor(1f);
+        Assert.Equal(7, Bullets());
+        Press(KeyCode.Mouse0);
+        Engine.RunFor(2.5f);
+        Assert.Equal(7, Bullets());
+        Press(KeyCode.Mouse0);
+        Assert.Equal(8, Bullets());
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
