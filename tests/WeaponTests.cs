@@ -245,4 +245,100 @@ public class WeaponTests
         Assert.Equal(8, Bullets());
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    static int Hits(string name) => Engine.Log.Count(l => l == "Hit: " + name);
+
+    [Fact]
+    public void TheHitscanShotgunsPelletsHurtEnemiesWithinTheRangeOfEachButton()
+    {
+        Fantom2 fantom = null;
+        SandHangMan hangMan = null;
+        var rig = WeaponRig.Load(r =>
+        {
+            r.manager.shotgun.spread = 0.005f;
+            fantom = WeaponRig.Enemy<Fantom2>(new Vector3(0, 0.5f, 5));
+            hangMan = WeaponRig.Enemy<SandHangMan>(new Vector3(0, 0.5f, 60));
+        });
+        rig.manager.EnableWeapon(2);
+        Press(KeyCode.Alpha2);
+        Press(KeyCode.Mouse0, 1);
+        Assert.Equal(8, Hits("Fantom2"));
+        Assert.Equal(100 - 120, WeaponRig.Health(fantom));
+        Assert.Equal(Color.white, rig.flash.color);
+        Press(KeyCode.Mouse1);
+        Assert.Equal(8, Hits("Fantom2"));
+
+        Engine.RunFor(1.6f);
+        Assert.False(fantom.gameObject.activeSelf);
+        Press(KeyCode.Mouse0);
+        Assert.Equal(375, WeaponRig.Health(hangMan));
+        Engine.RunFor(1.6f);
+        Press(KeyCode.Mouse1);
+        Assert.Equal(8, Hits("SandHangMan"));
+        Assert.Equal(375 - 4 * 120, WeaponRig.Health(hangMan));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void ThePelletShotgunsPelletsHurtWhatTheyTouchExpireAndGroundCloseByPushesThePlayer()
+    {
+        Sectarian sectarian = null;
+        SectarianV2 sectarianV2 = null;
+        FlyingFantom flying = null;
+        GameObject ground = null;
+        var rig = WeaponRig.Load(r =>
+        {
+            var gun = new GameObject("PelletShotgun");
+            gun.transform.SetParent(r.camera.transform, false);
+            gun.AddComponent<Animator>();
+            var shotgun = gun.AddComponent<Shotgun>();
+            shotgun.bulletPrefab = r.pellet;
+            shotgun.bulletSpawnPoint = r.weapon1.GetComponent<GunController>().bulletSpawnPoint;
+            shotgun.pelletCount = 3;
+            shotgun.spreadAngle = 0.01f;
+            shotgun.animator = gun.GetComponent<Animator>();
+            shotgun.playerRigidbody = r.player.GetComponent<Rigidbody>();
+            r.manager.weapon2 = gun;
+            sectarian = WeaponRig.Enemy<Sectarian>(new Vector3(0, 0.5f, 6));
+            sectarianV2 = WeaponRig.Enemy<SectarianV2>(new Vector3(6, 0.5f, 0));
+            flying = WeaponRig.Enemy<FlyingFantom>(new Vector3(-6, 0.5f, 0));
+            ground = new GameObject("Ground") { tag = "Sand" };
+            ground.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+            ground.transform.position = new Vector3(0, -2, 0);
+            ground.SetActive(false);
+        });
+        rig.manager.EnableWeapon(2);
+        Press(KeyCode.Alpha2);
+        // The pellet shotgun's cooldown counts from time 0, so it fires a second into the level.
+        Engine.RunFor(1f);
+        Press(KeyCode.Mouse0, 1);
+        Assert.Equal(3, Object.FindObjectsOfType<BulletShotgun>().Length);
+        Engine.RunFor(0.5f);
+        Assert.Equal(100 - 3 * 30, WeaponRig.Health(sectarian));
+        Assert.Equal(0, Object.FindObjectsOfType<BulletShotgun>().Length);
+        Assert.Equal(Vector3.zero, rig.player.GetComponent<Rigidbody>().velocity);
+
+        rig.player.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Engine.RunFor(0.6f);
+        Press(KeyCode.Mouse0);
+        Engine.RunFor(0.5f);
+        Assert.Equal(135 - 3 * 30, WeaponRig.Health(sectarianV2));
+        rig.player.transform.rotation = Quaternion.Euler(0, -90, 0);
+        Engine.RunFor(0.6f);
+        Press(KeyCode.Mouse0);
+        Engine.RunFor(0.5f);
+        Assert.Equal(100 - 3 * 30, WeaponRig.Health(flying));
+
+        rig.player.transform.rotation = Quaternion.Euler(0, 180, 0);
+        ground.SetActive(true);
+        Engine.RunFor(0.6f);
+        Press(KeyCode.Mouse0, 3);
+        Assert.True(rig.player.GetComponent<Rigidbody>().velocity.z < -4f);
+        rig.player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Engine.RunFor(1.5f);
+        Assert.Equal(3, Object.FindObjectsOfType<BulletShotgun>().Length);
+        Engine.RunFor(0.6f);
+        Assert.Equal(0, Object.FindObjectsOfType<BulletShotgun>().Length);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
