@@ -144,6 +144,7 @@ public class WeaponRig
         var go = new GameObject(typeof(T).Name);
         go.transform.position = at;
         go.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+        go.AddComponent<Rigidbody>().useGravity = false;
         go.AddComponent<Animator>();
         foreach (string bones in new[] { "Model.002", "Model.010", "Model.012" })
             Child(bones, go, Vector3.zero);

@@ -341,4 +341,51 @@ public class WeaponTests
         Assert.Equal(0, Object.FindObjectsOfType<BulletShotgun>().Length);
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    static GameObject Projectile(Vector3 at)
+    {
+        var go = new GameObject("Projectile") { tag = "Projectile" };
+        go.transform.position = at;
+        go.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+        var body = go.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.velocity = new Vector3(0, 0, -10);
+        return go;
+    }
+
+    [Fact]
+    public void AScytheSwingHurtsEveryEnemyInReachOnceAfterItsDelayAndTheBladeParriesProjectiles()
+    {
+        Skeleton skeleton = null;
+        Cowboy cowboy = null;
+        Fantom fantom = null;
+        var rig = WeaponRig.Load(r =>
+        {
+            skeleton = WeaponRig.Enemy<Skeleton>(new Vector3(0.8f, 0.5f, 2.3f));
+            cowboy = WeaponRig.Enemy<Cowboy>(new Vector3(-0.8f, 0.5f, 2.3f));
+            fantom = WeaponRig.Enemy<Fantom>(new Vector3(0, 0.5f, 5));
+        });
+        rig.manager.EnableWeapon(3);
+        Press(KeyCode.Alpha3);
+        Press(KeyCode.Mouse0);
+        Assert.Equal(175, WeaponRig.Health(cowboy));
+        GameObject parried = Projectile(new Vector3(0, 0.5f, 3));
+        Engine.RunFor(0.3f);
+        Assert.Equal(175 - 125, WeaponRig.Health(cowboy));
+        Assert.Equal(100 - 125, WeaponRig.Health(skeleton));
+        Assert.Equal(100, WeaponRig.Health(fantom));
+        Assert.True(parried == null);
+
+        Press(KeyCode.Mouse1);
+        Engine.RunFor(1f);
+        Assert.Equal(175 - 125, WeaponRig.Health(cowboy));
+        GameObject late = Projectile(new Vector3(0, 0.5f, 3));
+        Engine.RunFor(0.5f);
+        Assert.True(late != null);
+        Object.Destroy(late);
+        Press(KeyCode.Mouse1);
+        Engine.RunFor(0.3f);
+        Assert.Equal(175 - 250, WeaponRig.Health(cowboy));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
