@@ -388,4 +388,68 @@ public class WeaponTests
         Assert.Equal(175 - 250, WeaponRig.Health(cowboy));
         Assert.Equal(0, Engine.ExceptionCount);
     }
+
+    [Fact]
+    public void FKicksEnemiesInReachPushingAndHurtingThemShakesTheCameraAndWaitsForItsCooldown()
+    {
+        SectarianV2 sectarian = null;
+        CowboyMiniBoss boss = null;
+        FootKick kick = null;
+        var rig = WeaponRig.Load(r =>
+        {
+            kick = r.player.AddComponent<FootKick>();
+            kick.foot = r.foot;
+            kick.animator = r.player.AddComponent<Animator>();
+            kick.playerCamera = r.camera.GetComponent<Camera>();
+            sectarian = WeaponRig.Enemy<SectarianV2>(new Vector3(0.6f, 0, 1.8f));
+            boss = WeaponRig.Enemy<CowboyMiniBoss>(new Vector3(-0.6f, 0, 1.8f));
+        });
+        Press(KeyCode.F, 3);
+        Assert.True(rig.foot.activeSelf);
+        Assert.NotEqual(new Vector3(0, 0.5f, 0), rig.camera.transform.localPosition);
+        Assert.Equal(135 - 100, WeaponRig.Health(sectarian));
+        Assert.Equal(300 - 100, WeaponRig.Health(boss));
+        Assert.True(sectarian.GetComponent<Rigidbody>().velocity.x > 1f);
+        Assert.True(boss.GetComponent<Rigidbody>().velocity.x < -1f);
+        Engine.RunFor(0.6f);
+        Assert.Equal(new Vector3(0, 0.5f, 0), rig.camera.transform.localPosition);
+
+        // Put back the boss and the player (the kick lifts the player's own body too).
+        boss.GetComponent<Rigidbody>().velocity = rig.player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        boss.transform.position = new Vector3(-0.6f, 0, 1.8f);
+        rig.player.transform.position = Vector3.zero;
+        Engine.RunFor(0.5f);
+        Assert.False(rig.foot.activeSelf);
+        Press(KeyCode.F);
+        Assert.False(rig.foot.activeSelf);
+        Assert.Equal(300 - 100, WeaponRig.Health(boss));
+        Engine.RunFor(2f);
+        Press(KeyCode.F);
+        Assert.Equal(300 - 200, WeaponRig.Health(boss));
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void FootAttackTogglesTheFootAndHurtsASkeletonItTouches()
+    {
+        Skeleton skeleton = null;
+        var rig = WeaponRig.Load(r =>
+        {
+            var attack = r.player.AddComponent<FootAttack>();
+            attack.footObject = r.foot;
+            attack.animator = r.player.AddComponent<Animator>();
+            skeleton = WeaponRig.Enemy<Skeleton>(new Vector3(0, -0.5f, 1.7f));
+            skeleton.maxHealth = 300;
+        });
+        Press(KeyCode.F, 3);
+        Assert.True(rig.foot.activeSelf);
+        Assert.Equal(300 - 100, WeaponRig.Health(skeleton));
+        Engine.RunFor(1.1f);
+        Assert.False(rig.foot.activeSelf);
+        Press(KeyCode.F);
+        Assert.True(rig.foot.activeSelf);
+        Press(KeyCode.F);
+        Assert.False(rig.foot.activeSelf);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
 }
