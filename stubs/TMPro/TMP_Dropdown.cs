@@ -36,26 +36,4 @@ namespace TMPro
         public void AddOptions(List<string> texts) => options.AddRange(texts.Select(t => new OptionData(t)));
         public void ClearOptions() { options.Clear(); current = placeholder != null ? -1 : 0; }
     }
-
-    // Typing and leaving the field are the host's part: it sets text and invokes onEndEdit.
-    public class TMP_InputField : Selectable
-    {
-        public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
-        string content = "";
-        PerComponent<OnChangeEvent> changed;
-        PerComponent<SubmitEvent> endEdit;
-        public OnChangeEvent onValueChanged => changed.For(this);
-        public SubmitEvent onEndEdit => endEdit.For(this);
-        public string text
-        {
-            get => content;
-            set
-            {
-                if (content == (value ?? "")) return;
-                content = value ?? "";
-                onValueChanged.Invoke(content);
-            }
-        }
-    }
 }
