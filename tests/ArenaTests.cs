@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 using static EnemyScenes;
+using static SceneParts;
 
 public class ArenaTests
 {

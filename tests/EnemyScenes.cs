@@ -2,6 +2,7 @@ using System;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneParts;
 
 // Level pieces as the game's levels hold them: the player, the ground, enemies with their models and effects.
 public static class EnemyScenes
@@ -16,8 +17,7 @@ public static class EnemyScenes
     public static PlayerHp Player(Vector3 position)
     {
         var canvas = new GameObject("Canvas", typeof(RectTransform));
-        var bar = new GameObject("HpBar");
-        bar.transform.SetParent(canvas.transform, false);
+        var bar = Child(canvas, "HpBar").AddComponent<Image>();
         var player = new GameObject("Player");
         player.tag = "Player";
         player.layer = LayerMask.NameToLayer("Player");
@@ -25,7 +25,7 @@ public static class EnemyScenes
         player.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
         player.AddComponent<Rigidbody>().freezeRotation = true;
         var hp = player.AddComponent<PlayerHp>();
-        hp.hpBar = bar.AddComponent<Image>();
+        hp.hpBar = bar;
         return hp;
     }
 
@@ -36,13 +36,7 @@ public static class EnemyScenes
         return Player(playerPosition);
     }
 
-    public static void Ground()
-    {
-        var ground = new GameObject("Ground");
-        ground.layer = LayerMask.NameToLayer("whatIsGround");
-        ground.transform.position = new Vector3(0f, -0.5f, 0f);
-        ground.AddComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
-    }
+    public static void Ground() => SceneParts.Ground(new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f));
 
     // The enemy's root (animator, body, collider) facing +x, across the player's way, and its model child with one ragdoll bone.
     public static GameObject Enemy(string name, Vector3 position, string model)
@@ -79,14 +73,6 @@ public static class EnemyScenes
         });
         hp = player;
         return enemy;
-    }
-
-    public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        child.transform.localPosition = localPosition;
-        return child;
     }
 
     public static Rigidbody Bone(GameObject enemy) => enemy.transform.GetChild(0).GetChild(0).GetComponent<Rigidbody>();

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static EnemyScenes;
+using static SceneParts;
 
 public class EnemyTests
 {

@@ -135,7 +135,7 @@ public class LevelScriptTests
         LevelScenes.Start(() =>
         {
             player = LevelScenes.Player(new Vector3(0, 1.5f, 0));
-            var hull = LevelScenes.Ground(Vector3.zero, new Vector3(4, 1, 6));
+            var hull = SceneParts.Ground(Vector3.zero, new Vector3(4, 1, 6));
             hull.name = "Boat";
             boat = hull.AddComponent<BoatMovement>();
             boat.player = player.transform;

@@ -11,12 +11,8 @@ public static class MenuScenes
 {
     public const float CutsceneLength = 2f;
 
-    public static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
+    // Menu objects are UI objects.
+    public static GameObject Child(GameObject parent, string name) => SceneParts.Child(parent, name, typeof(RectTransform));
 
     static GameObject[] Children(GameObject parent, string name, int count) =>
         Enumerable.Range(0, count).Select(i => Child(parent, name + i)).ToArray();

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using TMPro;
 using StandIn;
+using static SceneParts;
 
 // A level as the game's level scenes hold the player: HUD, weapons, death video, perks and the restart counter.
 public static class PlayerLevel
@@ -15,38 +16,21 @@ public static class PlayerLevel
         Engine.AddScene("Level2", Build);
     }
 
-    static GameObject Child(string name, Transform parent, params System.Type[] types)
-    {
-        var go = new GameObject(name, types);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static GameObject Weapon(string name, Transform parent)
-    {
-        var go = Child(name, parent);
-        go.AddComponent<Animator>();
-        return go;
-    }
-
     public static void Build()
     {
-        var ground = new GameObject("Ground");
-        ground.layer = LayerMask.NameToLayer("whatIsGround");
-        ground.AddComponent<BoxCollider>().size = new Vector3(50f, 1f, 50f);
+        Ground(Vector3.zero, new Vector3(50f, 1f, 50f));
         new GameObject("RestartCounter").AddComponent<RestartCounter>();
 
         var hud = new GameObject("HUD", typeof(RectTransform));
         hud.AddComponent<Canvas>();
-        var damage = Child("DamageEffect", hud.transform, typeof(Image)).AddComponent<CanvasGroup>();
-        var lastStandEffect = Child("LastStandEffect", hud.transform, typeof(Image)).AddComponent<CanvasGroup>();
-        var secondWindEffect = Child("SecondWindEffect", hud.transform, typeof(Image)).AddComponent<CanvasGroup>();
+        var damage = Child(hud, "DamageEffect", typeof(Image)).AddComponent<CanvasGroup>();
+        var lastStandEffect = Child(hud, "LastStandEffect", typeof(Image)).AddComponent<CanvasGroup>();
+        var secondWindEffect = Child(hud, "SecondWindEffect", typeof(Image)).AddComponent<CanvasGroup>();
         lastStandEffect.alpha = secondWindEffect.alpha = 0f;
-        var kills = Child("KillCounter", hud.transform).AddComponent<TextMeshProUGUI>();
+        var kills = Child(hud, "KillCounter").AddComponent<TextMeshProUGUI>();
         var killCounter = kills.gameObject.AddComponent<KillCounter>();
         killCounter.killCountText = kills;
-        var beerMessage = Child("BeerMessage", hud.transform).AddComponent<TextMeshProUGUI>();
-        var pause = Child("PausePanel", hud.transform, typeof(RectTransform));
+        var beerMessage = Child(hud, "BeerMessage").AddComponent<TextMeshProUGUI>();
 
         var video = new GameObject("DeathVideo").AddComponent<VideoPlayer>();
         video.playOnAwake = false;
@@ -57,51 +41,36 @@ public static class PlayerLevel
         player.AddComponent<Rigidbody>();
         player.AddComponent<CapsuleCollider>();
         player.AddComponent<AudioSource>();
-        var orientation = Child("Orientation", player.transform);
-        var cam = Child("Main Camera", player.transform);
+        var cam = Child(player, "Main Camera");
         cam.tag = "MainCamera";
         var camera = cam.AddComponent<Camera>();
-        var beerObject = Child("BeerBottle", cam.transform);
+        var beerObject = Child(cam, "BeerBottle");
 
         var weapons = player.AddComponent<WeaponManager>();
-        weapons.weapon1 = Weapon("Revolver", cam.transform);
-        weapons.weapon2 = Weapon("Shotgun", cam.transform);
-        weapons.weapon3 = Weapon("Scythe", cam.transform);
-        weapons.weapon1mod1part1 = Weapon("RevolverMod1", cam.transform);
-        weapons.weapon1mod1part2 = Weapon("RevolverMod2", cam.transform);
-        weapons.weaponSelectionPanel = Child("WeaponSelection", hud.transform, typeof(RectTransform));
-        weapons.unlockMessageText = Child("UnlockMessage", hud.transform).AddComponent<TextMeshProUGUI>();
+        weapons.weapon1 = Child(cam, "Revolver", typeof(Animator));
+        weapons.weapon2 = Child(cam, "Shotgun", typeof(Animator));
+        weapons.weapon3 = Child(cam, "Scythe", typeof(Animator));
+        weapons.weapon1mod1part1 = Child(cam, "RevolverMod1", typeof(Animator));
+        weapons.weapon1mod1part2 = Child(cam, "RevolverMod2", typeof(Animator));
+        weapons.weaponSelectionPanel = Child(hud, "WeaponSelection", typeof(RectTransform));
+        weapons.unlockMessageText = Child(hud, "UnlockMessage").AddComponent<TextMeshProUGUI>();
         player.AddComponent<Animator>();
         player.AddComponent<GunAnimatorController>();
         weapons.gunController = player.AddComponent<GunController>();
 
-        var move = player.AddComponent<PlayerMovement>();
-        move.orientation = orientation.transform;
+        var move = Movement(player, 8f, hud);
         move.cameraTransform = cam.transform;
-        move.playerBody = player.transform;
-        move.playerHeight = 2f;
-        move.groundDrag = 5f;
-        move.jumpForce = 8f;
-        move.airMultiplier = 0.4f;
-        move.whatIsGround = LayerMask.GetMask("whatIsGround");
         move.weaponManager = weapons;
-        move.MainPanel = pause;
-        move.SettingsPanel = Child("SettingsPanel", hud.transform, typeof(RectTransform));
-        move.tabInterface = Child("Tab", hud.transform, typeof(RectTransform));
-        move.resumeButton = Child("Resume", pause.transform).AddComponent<Button>();
-        move.mainMenuButton = Child("MainMenu", pause.transform).AddComponent<Button>();
-        move.settingsButton = Child("Settings", pause.transform).AddComponent<Button>();
-        move.settingsExitButton = Child("SettingsBack", pause.transform).AddComponent<Button>();
 
         var hp = player.AddComponent<PlayerHp>();
         hp.deathVideo = video;
         hp.damageSound = AudioClip.Create("Hurt", 22050, 1, 44100, false);
-        hp.hpBar = Child("HpBar", hud.transform).AddComponent<Image>();
-        hp.staminaBar = Child("StaminaBar", hud.transform).AddComponent<Image>();
+        hp.hpBar = Child(hud, "HpBar").AddComponent<Image>();
+        hp.staminaBar = Child(hud, "StaminaBar").AddComponent<Image>();
         hp.damageEffect = damage;
-        hp.crosshair = Child("Crosshair", hud.transform, typeof(RectTransform));
-        hp.revolverbar = Child("RevolverBar", hud.transform, typeof(RectTransform));
-        hp.speedruntab = Child("SpeedrunTab", hud.transform, typeof(RectTransform));
+        hp.crosshair = Child(hud, "Crosshair", typeof(RectTransform));
+        hp.revolverbar = Child(hud, "RevolverBar", typeof(RectTransform));
+        hp.speedruntab = Child(hud, "SpeedrunTab", typeof(RectTransform));
         hp.revolver = weapons.weapon1;
         hp.shotgun = weapons.weapon2;
         hp.skythe = weapons.weapon3;

@@ -3,6 +3,7 @@ using StandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneParts;
 
 // The player of a level scene, wired as the Inspector wires it: body, camera, HUD, pause menu and settings.
 public class PlayerRig
@@ -16,15 +17,6 @@ public class PlayerRig
     public Image stamina;
     public Button resume, mainMenu, openSettings, settingsBack;
     public GameObject canvas;
-
-    public static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        var go = new GameObject(name, components);
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    static Button MakeButton(GameObject parent, string name) => Child(parent, name).AddComponent<Button>();
 
     // Registers Splash, MainMenu and Level1 (the rig plus what `more` adds), loads Level1 and runs its Start.
     public static PlayerRig Load(Action<PlayerRig> more = null)
@@ -41,11 +33,7 @@ public class PlayerRig
 
     void Build()
     {
-        var ground = new GameObject("Ground");
-        ground.layer = LayerMask.NameToLayer("whatIsGround");
-        ground.tag = "Sand";
-        ground.transform.position = new Vector3(0, -0.5f, 0);
-        ground.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+        Ground(new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100)).tag = "Sand";
 
         canvas = Child(null, "MainCanvas", typeof(RectTransform));
         var hud = Child(canvas, "HUD");
@@ -54,24 +42,13 @@ public class PlayerRig
         stamina = ui.staminaBarFill = Child(hud, "StaminaBar").AddComponent<Image>();
         stamina.fillAmount = 1f;
 
-        var pause = Child(canvas, "MainPanel", typeof(RectTransform));
-        resume = MakeButton(pause, "Resume");
-        mainMenu = MakeButton(pause, "MainMenu");
-        openSettings = MakeButton(pause, "Settings");
-        var settingsPanel = Child(canvas, "SettingsPanel", typeof(RectTransform));
-        settingsBack = MakeButton(settingsPanel, "Back");
         settings = Child(null, "GameSettings").AddComponent<GameSettings>();
-        settings.settingsPanel = settingsPanel;
         settings.graphicsPanel = Child(canvas, "GraphicsPanel");
         settings.controlsPanel = Child(canvas, "ControlsPanel");
         settings.soundPanel = Child(canvas, "SoundPanel");
         settings.aboutNPCsPanel = Child(canvas, "AboutNPCsPanel");
         settings.HUDPanel = Child(canvas, "HUDPanel");
         settings.otherPanel = Child(canvas, "OtherPanel");
-        settings.sensitivitySlider = Child(settingsPanel, "Sensitivity").AddComponent<Slider>();
-        settings.sensitivityText = Child(settingsPanel, "SensitivityText").AddComponent<TextMeshProUGUI>();
-        settings.FPSTypeOptions = new[] { Child(settingsPanel, "FPS60"), Child(settingsPanel, "FPS144") };
-        settings.resolutionTypeOptions = new[] { Child(settingsPanel, "1920x1080") };
 
         weapons = Child(null, "WeaponManager").AddComponent<WeaponManager>();
         weapons.weapon1 = Child(null, "Revolver", typeof(Animator));
@@ -87,29 +64,22 @@ public class PlayerRig
         body = playerObject.AddComponent<Rigidbody>();
         playerObject.AddComponent<CapsuleCollider>();
         playerObject.AddComponent<AudioSource>();
-        orientation = Child(playerObject, "Orientation").transform;
+        player = Movement(playerObject, 5, canvas);
+        orientation = player.orientation;
         cameraPos = Child(playerObject, "CameraPos").transform;
         cameraPos.localPosition = new Vector3(0, 0.658f, 0);
-        player = playerObject.AddComponent<PlayerMovement>();
         player.moveSpeed = 7;
-        player.groundDrag = 5;
-        player.jumpForce = 5;
-        player.airMultiplier = 0.4f;
-        player.playerHeight = 2;
-        player.whatIsGround = LayerMask.GetMask("whatIsGround");
-        player.orientation = orientation;
         player.cameraTransform = cameraPos;
-        player.playerBody = playerObject.transform;
         player.sandStepSound = AudioClip.Create("SandStep", 26460, 1, 44100, false);
         player.gameSettings = settings;
         player.weaponManager = weapons;
-        player.MainPanel = pause;
-        player.SettingsPanel = settingsPanel;
-        player.tabInterface = Child(canvas, "TabInterface");
-        player.resumeButton = resume;
-        player.mainMenuButton = mainMenu;
-        player.settingsButton = openSettings;
-        player.settingsExitButton = settingsBack;
+        (resume, mainMenu, openSettings, settingsBack) = (player.resumeButton, player.mainMenuButton, player.settingsButton, player.settingsExitButton);
+
+        var settingsPanel = settings.settingsPanel = player.SettingsPanel;
+        settings.sensitivitySlider = Child(settingsPanel, "Sensitivity").AddComponent<Slider>();
+        settings.sensitivityText = Child(settingsPanel, "SensitivityText").AddComponent<TextMeshProUGUI>();
+        settings.FPSTypeOptions = new[] { Child(settingsPanel, "FPS60"), Child(settingsPanel, "FPS144") };
+        settings.resolutionTypeOptions = new[] { Child(settingsPanel, "1920x1080") };
 
         cameraHolder = new GameObject("CameraHolder").transform;
         cameraHolder.position = new Vector3(0, 0.24f, 0);

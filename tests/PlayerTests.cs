@@ -1,6 +1,7 @@
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static SceneParts;
 
 public class PlayerTests
 {
@@ -160,10 +161,10 @@ public class PlayerTests
         {
             photo = r.cameraHolder.gameObject.AddComponent<PhotoModeController>();
             photo.photoCamera = r.look.transform;
-            photo.enterPhotoModeButton = PlayerRig.Child(r.canvas, "PhotoMode").AddComponent<UnityEngine.UI.Button>();
-            photo.exitPhotoModeButton = PlayerRig.Child(r.canvas, "ExitPhotoMode").AddComponent<UnityEngine.UI.Button>();
+            photo.enterPhotoModeButton = Child(r.canvas, "PhotoMode").AddComponent<UnityEngine.UI.Button>();
+            photo.exitPhotoModeButton = Child(r.canvas, "ExitPhotoMode").AddComponent<UnityEngine.UI.Button>();
             gunModel = r.gun.gameObject.AddComponent<MeshRenderer>();
-            kept = PlayerRig.Child(r.gun.gameObject, "Sight", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+            kept = Child(r.gun.gameObject, "Sight", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
             photo.objectsToHideInPhotoMode.Add(r.gun.gameObject);
             photo.objectsToHideInPhotoMode.Add(r.stamina.gameObject);
             photo.objectsToKeepVisibleInPhotoMode.Add(kept.gameObject);

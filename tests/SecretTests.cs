@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneParts;
 
 public class SecretTests
 {
@@ -22,10 +23,10 @@ public class SecretTests
         var rig = PlayerRig.Load(r =>
         {
             note = Thing("Note", "Untagged", new Vector3(0, 1, 4)).AddComponent<NotePanelController>();
-            note.notePanel = PlayerRig.Child(r.canvas, "NotePanel", typeof(RectTransform));
-            note.closeButton = PlayerRig.Child(note.notePanel, "Close").AddComponent<Button>();
-            note.noteText = PlayerRig.Child(note.notePanel, "Text").AddComponent<TextMeshProUGUI>();
-            note.photo = PlayerRig.Child(note.notePanel, "Photo").AddComponent<Image>();
+            note.notePanel = Child(r.canvas, "NotePanel", typeof(RectTransform));
+            note.closeButton = Child(note.notePanel, "Close").AddComponent<Button>();
+            note.noteText = Child(note.notePanel, "Text").AddComponent<TextMeshProUGUI>();
+            note.photo = Child(note.notePanel, "Photo").AddComponent<Image>();
             r.player.notePanelControllers = new[] { note };
         });
         Engine.Step(5);
@@ -63,12 +64,12 @@ public class SecretTests
         {
             hand = r.player.gameObject.AddComponent<HandInteraction>();
             GameObject camera = r.look.gameObject;
-            hand.hand = PlayerRig.Child(camera, "Hand");
+            hand.hand = Child(camera, "Hand");
             hand.handAnimator = hand.hand.AddComponent<Animator>();
-            hand.handBone = PlayerRig.Child(hand.hand, "HandBone");
-            hand.handDog = PlayerRig.Child(hand.hand, "HandDog");
-            hand.textfordog = PlayerRig.Child(r.canvas, "DogText").AddComponent<TextMeshProUGUI>();
-            hand.fadeCanvasGroup = PlayerRig.Child(r.canvas, "Fade").AddComponent<CanvasGroup>();
+            hand.handBone = Child(hand.hand, "HandBone");
+            hand.handDog = Child(hand.hand, "HandDog");
+            hand.textfordog = Child(r.canvas, "DogText").AddComponent<TextMeshProUGUI>();
+            hand.fadeCanvasGroup = Child(r.canvas, "Fade").AddComponent<CanvasGroup>();
             hand.handDestroyerAudio = r.player.gameObject.AddComponent<AudioSource>();
             hand.handDestroyerAudio.clip = AudioClip.Create("HandDestroyer", 44100, 1, 44100, false);
             hand.handDestroyerAudio.playOnAwake = false;
@@ -79,7 +80,7 @@ public class SecretTests
             secret = new GameObject("SecretItem").AddComponent<ShowSecretItem>();
             secret.bone = hand.bonePrefab = Thing("GivenBone", "Untagged", new Vector3(0, 0.2f, 20));
             secret.dog = Thing("Dog", "Dog", new Vector3(1.5f, 1, 20));
-            secret.text = PlayerRig.Child(r.canvas, "SecretText").AddComponent<TextMeshProUGUI>();
+            secret.text = Child(r.canvas, "SecretText").AddComponent<TextMeshProUGUI>();
             secret.putDownSpot = hand.putDownSpot;
         });
         Engine.Step(5);
@@ -130,7 +131,7 @@ public class SecretTests
         PlayerRig.Load(r =>
         {
             code = new GameObject("Secret").AddComponent<KeyCombinationActivator>();
-            code.buttons = new[] { PlayerRig.Child(r.canvas, "Hidden1").AddComponent<Button>(), PlayerRig.Child(r.canvas, "Hidden2").AddComponent<Button>() };
+            code.buttons = new[] { Child(r.canvas, "Hidden1").AddComponent<Button>(), Child(r.canvas, "Hidden2").AddComponent<Button>() };
             foreach (var button in code.buttons) button.gameObject.SetActive(false);
         });
         void Type(string keys)

@@ -3,6 +3,7 @@ using StandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneParts;
 
 // The player's weapons as a level scene holds them: WeaponManager on the player, the revolver, its two
 // mod parts, the shotgun and the scythe under the camera, with their Animators, controllers, flashes,
@@ -38,14 +39,6 @@ public class WeaponRig
         return rig;
     }
 
-    static GameObject Child(string name, GameObject parent, Vector3 at)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        go.transform.localPosition = at;
-        return go;
-    }
-
     static Sprite[] Flashes() => new[] { Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero) };
     static AudioClip Clip(string name) => AudioClip.Create(name, 4410, 1, 44100, false);
 
@@ -55,23 +48,23 @@ public class WeaponRig
         var body = player.AddComponent<Rigidbody>();
         body.useGravity = false;
         player.AddComponent<CapsuleCollider>();
-        camera = Child("Main Camera", player, new Vector3(0, 0.5f, 0));
+        camera = Child(player, "Main Camera", new Vector3(0, 0.5f, 0));
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         var audio = camera.AddComponent<AudioSource>();
 
         var canvas = new GameObject("Canvas");
         canvas.AddComponent<Canvas>();
-        flash = Child("MuzzleFlash", canvas, Vector3.zero).AddComponent<Image>();
+        flash = Child(canvas, "MuzzleFlash").AddComponent<Image>();
         var effect = Engine.Prefab("bulletEffectPrefab", e => e.AddComponent<ParticleSystem>());
 
-        weapon1 = Child("Revolver", camera, new Vector3(0.3f, -0.2f, 0.5f));
+        weapon1 = Child(camera, "Revolver", new Vector3(0.3f, -0.2f, 0.5f));
         weapon1.AddComponent<Animator>();
         weapon1.AddComponent<GunAnimatorController>();
         var gun = weapon1.AddComponent<GunController>();
         gun.bulletForRevolver1Prefab = revolverBullet;
         gun.bulletEffectPrefab = effect;
-        gun.bulletSpawnPoint = Child("Muzzle", camera, new Vector3(0, 0, 1)).transform;
+        gun.bulletSpawnPoint = Child(camera, "Muzzle", new Vector3(0, 0, 1)).transform;
         gun.bulletSpeed = 20f;
         gun.muzzleFlashImage = flash;
         gun.flashes = Flashes();
@@ -79,12 +72,12 @@ public class WeaponRig
         gun.singleShotSound = Clip("single");
         gun.burstShotSound = Clip("burst");
 
-        part1 = Child("RevolverMod1Part1", camera, new Vector3(-0.3f, -0.2f, 0.5f));
+        part1 = Child(camera, "RevolverMod1Part1", new Vector3(-0.3f, -0.2f, 0.5f));
         part1.AddComponent<Animator>();
         part1.AddComponent<GunAnimatorControllerMod1part1>();
         var mod1 = part1.AddComponent<GunControllermod1part1>();
         mod1.revolvermodificator1 = part1;
-        part2 = Child("RevolverMod1Part2", camera, new Vector3(0.3f, -0.2f, 0.5f));
+        part2 = Child(camera, "RevolverMod1Part2", new Vector3(0.3f, -0.2f, 0.5f));
         part2.AddComponent<Animator>();
         part2.AddComponent<GunAnimatorControllerMod1part2>();
         var mod2 = part2.AddComponent<GunControllermod1part2>();
@@ -98,7 +91,7 @@ public class WeaponRig
         mod1.ShotSound = mod2.ShotSound = Clip("mod");
 
         // The hitscan shotgun shoots along its negative forward, so the model faces the camera.
-        weapon2 = Child("Shotgun", camera, new Vector3(0, 0, 0.5f));
+        weapon2 = Child(camera, "Shotgun", new Vector3(0, 0, 0.5f));
         weapon2.transform.localRotation = Quaternion.Euler(0, 180, 0);
         weapon2.AddComponent<Animator>();
         weapon2.AddComponent<GunAnimatorController2>();
@@ -106,11 +99,11 @@ public class WeaponRig
         shotgun.muzzleFlashImage = flash;
         shotgun.flashes = Flashes();
 
-        weapon3 = Child("Scythe", camera, new Vector3(0, 0, 0.5f));
+        weapon3 = Child(camera, "Scythe", new Vector3(0, 0, 0.5f));
         weapon3.AddComponent<Animator>();
         weapon3.AddComponent<ScytheAnimatorController>();
         var scythe = weapon3.AddComponent<ScytheController>();
-        scythe.attackPoint = Child("AttackPoint", weapon3, new Vector3(0, 0, 1)).transform;
+        scythe.attackPoint = Child(weapon3, "AttackPoint", new Vector3(0, 0, 1)).transform;
         var blade = weapon3.AddComponent<BoxCollider>();
         blade.size = new Vector3(1, 1, 2);
         scythe.parryZone = blade;
@@ -126,14 +119,14 @@ public class WeaponRig
         manager.gunControllerMod1Part2 = mod2;
         manager.shotgun = shotgun;
         manager.scytheController = scythe;
-        manager.weaponSelectionPanel = Child("WeaponSelection", canvas, Vector3.zero);
+        manager.weaponSelectionPanel = Child(canvas, "WeaponSelection");
         manager.weaponIcons = new Image[5];
         for (int i = 0; i < 5; i++)
-            manager.weaponIcons[i] = Child("Icon" + i, manager.weaponSelectionPanel, Vector3.zero).AddComponent<Image>();
-        manager.unlockMessageText = Child("UnlockMessage", canvas, Vector3.zero).AddComponent<TextMeshProUGUI>();
+            manager.weaponIcons[i] = Child(manager.weaponSelectionPanel, "Icon" + i).AddComponent<Image>();
+        manager.unlockMessageText = Child(canvas, "UnlockMessage").AddComponent<TextMeshProUGUI>();
         manager.unlockMessageText.gameObject.SetActive(false);
 
-        foot = Child("Foot", camera, new Vector3(0, -1f, 1f));
+        foot = Child(camera, "Foot", new Vector3(0, -1f, 1f));
         foot.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
         foot.SetActive(false);
     }
@@ -147,7 +140,7 @@ public class WeaponRig
         go.AddComponent<Rigidbody>().useGravity = false;
         go.AddComponent<Animator>();
         foreach (string bones in new[] { "Model.002", "Model.010", "Model.012" })
-            Child(bones, go, Vector3.zero);
+            Child(go, bones);
         T enemy = go.AddComponent<T>();
         switch (enemy)
         {
