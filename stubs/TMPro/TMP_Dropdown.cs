@@ -34,6 +34,5 @@ namespace TMPro
             }
         }
         public void AddOptions(List<string> texts) => options.AddRange(texts.Select(t => new OptionData(t)));
-        public void ClearOptions() { options.Clear(); current = placeholder != null ? -1 : 0; }
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace TMPro
 {
     [Flags]
-    public enum TMP_VertexDataUpdateFlags { None = 0, Vertices = 1, Uv0 = 2, Uv2 = 4, Uv4 = 8, Colors32 = 16, All = 255 }
+    public enum TMP_VertexDataUpdateFlags { Vertices = 1, Colors32 = 16, All = 255 }
 
     public abstract class TMP_Text : Graphic
     {

@@ -12,7 +12,6 @@ namespace UnityEngine.AI
         public bool updateRotation { get; set; } = true;
         public bool hasPath { get; private set; }
         public Vector3 velocity { get; private set; }
-        public Vector3 destination { get => hasPath ? target : transform.position; set => SetDestination(value); }
         public bool isStopped
         {
             get => Active("isStopped") && stopped;

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
         readonly List<Delegate> calls = new List<Delegate>();
 
         internal void Add(Delegate call) { if (call != null) calls.Add(call); }
-        internal void Remove(Delegate call) => calls.RemoveAll(c => c.Equals(call));
         public void RemoveAllListeners() => calls.Clear();
 
         // A snapshot, so listeners added or removed during Invoke count from the next one; a listener whose
@@ -27,14 +26,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction call in Listeners<UnityAction>()) call(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Listeners<UnityAction<T0>>()) call(arg0); }
     }
 

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (not the engine): scenes, built by the host's code, loaded at the end of the frame.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -13,13 +12,7 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => handle != 0 && SceneManager.GetActiveScene().handle == handle;
         public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return World.LiveObjects().Where(g => g.transform.parent == null && g.scene.handle == h).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
@@ -59,18 +52,10 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { int i = IndexOf(sceneName); if (i >= 0) LoadScene(i); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex);
         public static void LoadScene(int sceneBuildIndex)
         {
             if (!Valid(sceneBuildIndex)) return;
             pending = (sceneBuildIndex, new AsyncOperation());
-        }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { int i = IndexOf(sceneName); return i >= 0 ? LoadSceneAsync(i) : null; }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            if (!Valid(sceneBuildIndex)) return null;
-            pending = (sceneBuildIndex, new AsyncOperation());
-            return pending.Value.op;
         }
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
@@ -96,7 +81,6 @@ namespace UnityEngine.SceneManagement
             World.UnloadAllButKept();
             if (old.IsValid()) sceneUnloaded?.Invoke(old);
             active = new Scene { name = buildList[index].name, buildIndex = index, handle = ++nextHandle };
-            Time.levelLoadTime = Time.time;
             World.Build(buildList[index].build);
             foreach (Delegate d in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
             {

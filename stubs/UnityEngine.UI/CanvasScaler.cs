@@ -4,7 +4,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScaleMode { ScaleWithScreenSize = 1 }
         public ScaleMode uiScaleMode { get; set; }
     }
 

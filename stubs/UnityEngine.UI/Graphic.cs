@@ -16,9 +16,5 @@ namespace UnityEngine.UI
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
     }
 
-    public class Text : Graphic
-    {
-        string content = "";
-        public string text { get => content; set => content = value ?? ""; }
-    }
+    public class Text : Graphic { }
 }

@@ -6,9 +6,7 @@ namespace UnityEngine.UI
     {
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public float horizontalNormalizedPosition { get => Get(0); set => Set(0, value); }
         public float verticalNormalizedPosition { get => Get(1); set => Set(1, value); }
-        public Vector2 normalizedPosition { get => new Vector2(Get(0), Get(1)); set { Set(0, value.x); Set(1, value.y); } }
 
         // 0 with the content's left/bottom edge on the view's, 1 with its right/top edge on the view's;
         // beyond 0..1 when the content is pulled past an end.

@@ -29,7 +29,6 @@ namespace UnityEngine.UI
         public float minValue { get => min; set { if (min == value) return; min = value; Set(current, true); } }
         public float maxValue { get => max; set { if (max == value) return; max = value; Set(current, true); } }
         public float value { get => current; set => Set(value, true); }
-        public void SetValueWithoutNotify(float input) => Set(input, false);
         void Set(float input, bool notify)
         {
             float clamped = Mathf.Clamp(input, min, max);

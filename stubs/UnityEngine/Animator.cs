@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         internal string fullName;
         public float normalizedTime { get; internal set; }
-        public float length => 1f;
         public bool IsName(string name)
             => fullName != null && (name == fullName || name == fullName.Substring(fullName.LastIndexOf('.') + 1));
     }

@@ -18,7 +18,7 @@ namespace UnityEngine
         public static void Quit() => quitRequested = true;
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+    public enum FullScreenMode { FullScreenWindow = 1, Windowed = 3 }
 
     public struct Resolution
     {
@@ -33,11 +33,9 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
         static (int w, int h, FullScreenMode mode)? pending;
         internal static void Reset() { width = 1920; height = 1080; fullScreenMode = FullScreenMode.FullScreenWindow; pending = null; }
-        public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
         // Takes effect at the end of the frame, as in the engine.
         public static void SetResolution(int width, int height, FullScreenMode mode) => pending = (width, height, mode);
         internal static void ApplyPending()
@@ -53,7 +51,7 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

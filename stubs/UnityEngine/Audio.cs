@@ -49,7 +49,6 @@ namespace UnityEngine
         public float spatialBlend { get => blend; set => blend = Mathf.Clamp01(value); }
         public float maxDistance { get; set; } = 500f;
         public bool ignoreListenerPause { get; set; }
-        public float time { get => position; set => position = source == null ? 0 : Mathf.Clamp(value, 0, source.length); }
         public bool isPlaying => !paused && (playing || oneShotsLeft.Count > 0);
 
         public void Play()
@@ -59,7 +58,6 @@ namespace UnityEngine
         }
         public void Stop() { playing = paused = false; position = 0; oneShotsLeft.Clear(); }
         public void Pause() { if (playing || oneShotsLeft.Count > 0) paused = true; }
-        public void UnPause() => paused = false;
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {

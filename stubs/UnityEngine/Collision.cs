@@ -35,9 +35,6 @@ namespace UnityEngine
         public Collider collider { get; }
         public Rigidbody rigidbody { get; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
-        public int contactCount => contactPoints.Length;
-        public ContactPoint[] contacts => (ContactPoint[])contactPoints.Clone();
         public ContactPoint GetContact(int index) => contactPoints[index];
     }
 }

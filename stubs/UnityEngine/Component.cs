@@ -19,16 +19,11 @@ namespace UnityEngine
         internal virtual bool IsEnabled => true;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => owner.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
 
         // Hooks for the stand-in's own components (audio, video, navigation...).
         internal virtual void EngineEnable() { }
@@ -59,8 +54,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -74,35 +67,11 @@ namespace UnityEngine
             co.MoveNext();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Messages.Find(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in coroutines.ToArray()) if (co.root == routine) co.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var co in coroutines.ToArray()) if (co.methodName == methodName) co.Stop();
-        }
         public void StopAllCoroutines() { foreach (var co in coroutines.ToArray()) co.Stop(); }
 
         public void Invoke(string methodName, float time) => World.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => World.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => World.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => World.CancelInvoke(this, methodName);
-        public bool IsInvoking() => World.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => World.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 }

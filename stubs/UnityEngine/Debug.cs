@@ -11,22 +11,13 @@ namespace UnityEngine
             Console.WriteLine(line);
         }
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception)
         {
             World.exceptionCount++;
             Write("Exception: " + exception);
         }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 }

@@ -32,13 +32,11 @@ namespace UnityEngine
                 if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
         }
 
-        public GameObject gameObject => this;
         public Transform transform => transformComponent;
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => !destroyed && selfActive && !IsAsset
             && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy);
         internal bool IsAsset => transformComponent.root.gameObject.isAsset;
-        public bool isStatic { get; set; }
         public string tag { get => objectTag; set => objectTag = value ?? "Untagged"; }
         public int layer { get; set; }
         public Scene scene => keptOnLoad || transformComponent.root.gameObject.keptOnLoad ? Scene.DontDestroyOnLoadScene : ownerScene;
@@ -70,8 +68,7 @@ namespace UnityEngine
                 return rect;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (needed != null && !needed.IsAbstract && GetComponent(needed) == null) AddComponent(needed);
+                if (req.m_Type0 != null && !req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             return AddComponentRaw(type);
         }
         internal Component AddComponentRaw(Type type)
@@ -85,7 +82,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -109,12 +105,6 @@ namespace UnityEngine
             var list = new List<T>();
             for (Transform t = transformComponent; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
             return list.ToArray();
-        }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (var c in components.ToArray()) if (c is MonoBehaviour) Messages.Send(c, methodName, value);
         }
 
         public static GameObject Find(string name)
@@ -153,5 +143,5 @@ namespace UnityEngine
         }
     }
 
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum PrimitiveType { Sphere, Capsule, Plane = 4, Quad }
 }

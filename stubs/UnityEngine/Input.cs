@@ -21,9 +21,6 @@ namespace UnityEngine
         static float mouseX, mouseY, scroll;
 
         public static Vector3 mousePosition { get; internal set; }
-        public static Vector2 mouseScrollDelta => new Vector2(0, scroll);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
 
         internal static void Reset()
         {
@@ -47,28 +44,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(string name) => GetKey(FromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(FromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(FromName(name));
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-
-        static KeyCode FromName(string name)
-        {
-            switch (name)
-            {
-                case "space": return KeyCode.Space;
-                case "escape": return KeyCode.Escape;
-                case "return": case "enter": return KeyCode.Return;
-                case "tab": return KeyCode.Tab;
-                case "left shift": return KeyCode.LeftShift;
-                case "left ctrl": return KeyCode.LeftControl;
-            }
-            if (name.Length == 1 && char.IsLetter(name[0])) return KeyCode.A + (char.ToLowerInvariant(name[0]) - 'a');
-            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
-            throw new System.ArgumentException("Input Key named: " + name + " is unknown");
-        }
 
         static float Pair(KeyCode neg, KeyCode pos, KeyCode neg2, KeyCode pos2)
             => (GetKey(pos) || GetKey(pos2) ? 1f : 0f) - (GetKey(neg) || GetKey(neg2) ? 1f : 0f);

@@ -18,7 +18,6 @@ namespace UnityEngine
             m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
         }
 
-        public static Matrix4x4 zero => new Matrix4x4();
         public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
         public float this[int row, int column]
@@ -55,17 +54,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
 
         public Vector3 MultiplyPoint(Vector3 p)
         {
@@ -94,44 +82,6 @@ namespace UnityEngine
             return new Matrix4x4(new Vector4(c0.x, c0.y, c0.z, 0f), new Vector4(c1.x, c1.y, c1.z, 0f),
                 new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(pos.x, pos.y, pos.z, 1f));
         }
-
-        // Inversion does not depend on the vector convention, so System.Numerics does it element for element.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                var n = new System.Numerics.Matrix4x4(
-                    m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
-                if (!System.Numerics.Matrix4x4.Invert(n, out var r)) return zero;
-                return new Matrix4x4
-                {
-                    m00 = r.M11, m01 = r.M12, m02 = r.M13, m03 = r.M14,
-                    m10 = r.M21, m11 = r.M22, m12 = r.M23, m13 = r.M24,
-                    m20 = r.M31, m21 = r.M32, m22 = r.M33, m23 = r.M34,
-                    m30 = r.M41, m31 = r.M42, m32 = r.M43, m33 = r.M44,
-                };
-            }
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            for (int row = 0; row < 4; row++)
-                for (int col = 0; col < 4; col++)
-                    r[row, col] = a[row, 0] * b[0, col] + a[row, 1] * b[1, col] + a[row, 2] * b[2, col] + a[row, 3] * b[3, col];
-            return r;
-        }
-
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-            m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-            m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-            m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-            m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-            => lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-            && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !(lhs == rhs);
 
         public bool Equals(Matrix4x4 other)
             => GetColumn(0).Equals(other.GetColumn(0)) && GetColumn(1).Equals(other.GetColumn(1))

@@ -28,7 +28,6 @@ namespace UnityEngine
             }
         }
         public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = Channel(value, "normals") ?? norms; }
-        public Vector2[] uv { get => (Vector2[])uvs.Clone(); set => uvs = Channel(value, "uv") ?? uvs; }
         public Color32[] colors32 { get => (Color32[])cols.Clone(); set => cols = Channel(value, "colors") ?? cols; }
         public int[] triangles
         {

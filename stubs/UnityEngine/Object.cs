@@ -13,7 +13,6 @@ namespace UnityEngine
         string objectName;
 
         public string name { get => objectName ?? ""; set => objectName = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override int GetHashCode() => instanceId;
@@ -35,11 +34,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             World.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            World.DestroyNow(obj);
-        }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -48,9 +42,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, null, true);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, null, null, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, null, null, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation, null, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, position, rotation, parent, true);
 
         static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent, bool worldStays)
         {
@@ -78,16 +70,10 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => World.FindAll(typeof(T), includeInactive, false).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => World.FindAll(type, false, false).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type type) => World.FindAll(type, false, false).ToArray();
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
     public static class Resources
     {

@@ -20,7 +20,6 @@ namespace UnityEngine
         // As in the engine, a system that stopped emitting still plays while its particles live.
         public bool isPlaying => emitting || particles.Count > 0;
         public int particleCount => particles.Count;
-        public float time => playTime;
 
         public void Play()
         {

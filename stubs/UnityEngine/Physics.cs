@@ -41,7 +41,6 @@ namespace UnityEngine
             => Nearest(Cast(origin, direction, 0f, maxDistance, layerMask), out hitInfo);
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
             => Cast(origin, direction, 0f, maxDistance, layerMask).ToArray();
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => Linecast(start, end, out _, layerMask);
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
             => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
         // The sphere is swept as a ray against boxes grown by its radius.
@@ -51,7 +50,6 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
             => LiveColliders(layerMask).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) => OverlapSphere(position, radius, layerMask).Length > 0;
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers)
         {
             var box = new Bounds(center, halfExtents * 2f);

@@ -16,7 +16,6 @@ namespace UnityEngine
         public bool detectCollisions { get; set; } = true;
         public bool freezeRotation { get; set; }
 
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum TextureFormat { RGBA32 = 4 }
     public enum RenderTextureFormat { ARGB32 = 0 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
     public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object

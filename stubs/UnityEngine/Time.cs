@@ -11,20 +11,17 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta * timeScale;
         public static float unscaledDeltaTime => frameDelta;
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; private set; }
         public static float fixedTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
-        internal static float levelLoadTime;
 
         internal static void Reset()
         {
             frameDelta = frameTime = 1f / 60f; accumulator = 0; inFixed = false;
             timeScale = 1f; fixedDeltaTime = 0.02f;
-            time = fixedTime = unscaledTime = realtimeSinceStartup = levelLoadTime = 0; frameCount = 0;
+            time = fixedTime = unscaledTime = realtimeSinceStartup = 0; frameCount = 0;
         }
 
         internal static void BeginFrame(float dt)

@@ -18,14 +18,12 @@ namespace UnityEngine
         public bool hasChanged { get; set; }
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 localPosition { get => localPos; set { localPos = value; hasChanged = true; } }
         public Quaternion localRotation { get => localRot; set { localRot = value.normalized; hasChanged = true; } }
         public Vector3 localScale { get => localScl; set { localScl = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -45,7 +43,6 @@ namespace UnityEngine
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -58,18 +55,13 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(localRot) * (inParent - localPos), localScl);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
         static Vector3 Divide(Vector3 a, Vector3 b)
             => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo)
             => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Translate(Vector3 translation, Transform relativeTo)
-            => position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -79,13 +71,6 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRotation = localRot * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -93,7 +78,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -117,12 +101,6 @@ namespace UnityEngine
             }
             World.ActiveMaybeChanged(gameObject, wasActive);
         }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
-            return false;
-        }
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
@@ -131,8 +109,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string n)
         {

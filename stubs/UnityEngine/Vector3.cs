@@ -32,7 +32,6 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
@@ -42,8 +41,6 @@ namespace UnityEngine
         public Vector3 normalized => Normalize(this);
 
         public void Normalize() { this = Normalize(this); }
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
 
         public static Vector3 Normalize(Vector3 value)
         {
@@ -74,25 +71,11 @@ namespace UnityEngine
             return (float)System.Math.Acos(dot) * Mathf.Rad2Deg;
         }
 
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(vector, onNormal) / sqrMag);
-        }
-
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
         {
             float sqrMag = Dot(planeNormal, planeNormal);
             if (sqrMag < Mathf.Epsilon) return vector;
             return vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sqrMag = vector.sqrMagnitude;
-            if (sqrMag > maxLength * maxLength) return vector / Mathf.Sqrt(sqrMag) * maxLength;
-            return vector;
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
@@ -111,9 +94,6 @@ namespace UnityEngine
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
             => SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {

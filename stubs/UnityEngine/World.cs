@@ -172,8 +172,6 @@ namespace UnityEngine
             => invokes.Add(new Invocation { target = mb, method = method, at = Time.time + delay, repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour mb, string method)
             => invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-            => invokes.Any(i => i.target == mb && (method == null || i.method == method));
 
         static void Guard(Action a)
         {
@@ -282,8 +280,6 @@ namespace UnityEngine
             cache[(type, name)] = m;
             return m;
         }
-
-        internal static bool Has(Component c, string name) => Find(c.GetType(), name) != null;
 
         internal static void Send(Component c, string name, object arg = null)
         {
