@@ -4,7 +4,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode { ScaleWithScreenSize = 1 }
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
         public ScaleMode uiScaleMode { get; set; }
     }
 

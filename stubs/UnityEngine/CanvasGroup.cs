@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not the engine): Canvas (a root screen-space canvas is sized to the screen) and CanvasGroup.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
