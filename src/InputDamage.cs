@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds an EnemyHealth reference but currently has no behaviour.
+/// Holds an EnemyHealth2 reference but currently has no behaviour.
 /// </summary>
 public class InputDamage : MonoBehaviour
 {
