@@ -107,21 +107,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                string[] parts = name.Trim('/').Split('/');
-                foreach (GameObject root in World.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && g.name == parts[0]))
-                {
-                    Transform found = root.transform.Find(string.Join("/", parts.Skip(1)));
-                    if (parts.Length == 1) return root;
-                    if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                }
-                return null;
-            }
-            return World.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
+        public static GameObject Find(string name) => World.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject FindWithTag(string tag) => World.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.CompareTag(tag));
         public static GameObject[] FindGameObjectsWithTag(string tag) => World.LiveObjects().Where(g => g.activeInHierarchy && g.CompareTag(tag)).ToArray();
