@@ -278,6 +278,9 @@ public class Cowboy : MonoBehaviour
     /// </summary>
     private void Die()
     {
+        // A shot still being aimed is dropped.
+        StopAllCoroutines();
+
         // Отключаем основной коллайдер
         Collider mainCollider = GetComponent<Collider>();
         if (mainCollider != null)

@@ -69,8 +69,10 @@ public class DynamicSoundManager : MonoBehaviour
     private bool CheckNearestTaggedObject(out Vector3 closestPoint)
     {
         closestPoint = Vector3.zero;
-        // Collider order is not sorted by distance, so the first tagged collider within range is
-        // used, not the nearest.
+        // Collider order is not sorted by distance, so every tagged collider within range is
+        // checked and the nearest point kept.
+        bool found = false;
+        float nearest = maxDistance;
         Collider[] hitColliders = Physics.OverlapSphere(player.position, maxDistance);
         
         foreach (Collider hit in hitColliders)
@@ -78,15 +80,17 @@ public class DynamicSoundManager : MonoBehaviour
             if (hit.CompareTag(wallTag) || hit.CompareTag(matrixTag))
             {
                 Vector3 point = hit.ClosestPoint(player.position);
-                if (Vector3.Distance(player.position, point) <= maxDistance)
+                float distance = Vector3.Distance(player.position, point);
+                if (distance <= nearest)
                 {
+                    nearest = distance;
                     closestPoint = point;
-                    return true;
+                    found = true;
                 }
             }
         }
         
-        return false;
+        return found;
     }
 
     void OnDrawGizmosSelected()

@@ -238,7 +238,8 @@ public class SandHangMan : MonoBehaviour
 
     private void Die()
     {
-        // Ragdoll first, then the held axe is switched off.
+        // A throw or swing still being wound up is dropped; ragdoll, then the held axe is switched off.
+        StopAllCoroutines();
         ActivateRagdoll();
 
         if (mainAxe != null)

@@ -3,10 +3,10 @@ using UnityEngine;
 public class SoundTrigger : MonoBehaviour
 {
 	/// <summary>
-	/// Static, so across every SoundTrigger only the first entry by any collider mutes audio, until
-	/// the domain is reloaded.
+	/// Per zone, so each loaded zone mutes audio on its first entry by any collider, again after a
+	/// scene reload.
 	/// </summary>
-	private static bool soundDisabled = false;  // Флаг для отслеживания состояния звуков
+	private bool soundDisabled = false;  // Флаг для отслеживания состояния звуков
 
 	void Update()
 	{

@@ -44,6 +44,8 @@ public class EnemyTests
         Assert.Equal(70, hp.GetCurrentHp());
         Assert.Null(GameObject.Find("Bullet_Clone"));
 
+        // Killed while aiming its second shot: the shot never comes.
+        Engine.RunFor(2.5f);
         cowboy.TakeDamage(100, cowboy.transform.position);
         Assert.Equal(75, cowboy.currentHealthCowboy);
         Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
@@ -51,6 +53,8 @@ public class EnemyTests
         cowboy.TakeDamage(75, cowboy.transform.position);
         Assert.False(Bone(cowboy.gameObject).isKinematic);
         Assert.False(cowboy.cowboyGun.activeSelf);
+        Engine.RunFor(3f);
+        Assert.Equal(70, hp.GetCurrentHp());
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
@@ -243,6 +247,9 @@ public class EnemyTests
         Assert.InRange(hangMan.transform.position.z, 8.5f, 9f);
         Assert.Equal(40, hp.GetCurrentHp());
 
+        // Killed while holding up its next throw: the axe never comes.
+        hp.transform.position = new Vector3(0f, 1f, hangMan.transform.position.z + 16f);
+        Engine.RunFor(1f);
         hangMan.TakeDamage(375, hangMan.transform.position);
         Assert.False(Bone(hangMan.gameObject).isKinematic);
         Assert.True(Bone(hangMan.gameObject).gameObject.activeInHierarchy);

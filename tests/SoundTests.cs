@@ -1,5 +1,6 @@
 using StandIn;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SoundTests
@@ -55,7 +56,8 @@ public class SoundTests
             var zone = Zone<SmoothMusicTrigger>(new Vector3(10, 0, 0)).GetComponent<SmoothMusicTrigger>();
             zone.musicClip = Clip(5f);
             Zone<SoundTrigger>(new Vector3(-10, 0, 0));
-            At<BoxCollider>("Wall", new Vector3(1.5f, 0, 0)).tag = "Wall";
+            At<BoxCollider>("Wall", new Vector3(2f, 0, 0)).tag = "Wall";
+            At<BoxCollider>("Matrix", new Vector3(0, 0, -1f)).tag = "Matrix";
             hum = Source("Hum", Vector3.zero);
             hum.volume = 0.8f;
             var walls = hum.gameObject.AddComponent<DynamicSoundManager>();
@@ -75,7 +77,7 @@ public class SoundTests
         Assert.Equal(0.68f, ambient.volume, 3);
         Assert.True(ambient.isPlaying && steam.isPlaying && steam.loop && steam.spatialBlend == 1f);
         Assert.True(hum.isPlaying);
-        Assert.Equal(new Vector3(1, 0, 0), hum.transform.position);
+        Assert.Equal(new Vector3(0, 0, -0.5f), hum.transform.position);
         Engine.RunFor(1.5f);
         Engine.ParticleHit(drops, player.GetComponent<Collider>(), player.position, Vector3.up);
         Assert.True(drip.isPlaying);
@@ -95,9 +97,15 @@ public class SoundTests
         Engine.RunFor(1f);
         Assert.False(hum.isPlaying);
 
-        player.position = new Vector3(-10, 0, 0);
-        Engine.Step(3);
-        Assert.All(Object.FindObjectsOfType<AudioSource>(), s => Assert.True(s.mute && !s.isPlaying));
+        for (int restart = 0; restart < 2; restart++)
+        {
+            player.position = new Vector3(-10, 0, 0);
+            Engine.Step(3);
+            Assert.All(Object.FindObjectsOfType<AudioSource>(), s => Assert.True(s.mute && !s.isPlaying));
+            SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+            Engine.Step(2);
+            Assert.True(ambient.isPlaying && !ambient.mute);
+        }
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }
