@@ -170,10 +170,11 @@ public class GameSettings : MonoBehaviour
         else
         {
             // Стандартное поведение: возвращаемся в предыдущую панель
-            if (previousPanel != null)
+            // previousPanel is the panel showing now: a sub panel goes back to the settings panel,
+            // the settings panel closes.
+            if (previousPanel != null && previousPanel != settingsPanel)
             {
-                ShowPanel(previousPanel);
-                previousPanel = null;
+                ShowPanel(settingsPanel);
             }
             else
             {

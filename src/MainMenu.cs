@@ -269,6 +269,10 @@ public class MainMenu : MonoBehaviour
     {
         HideAllPanels();
         ActivateMainButtons();
+        graphicsButton.SetActive(false);
+        controlsButton.SetActive(false);
+        soundButton.SetActive(false);
+        settingsExitButton.SetActive(false);
     }
 
     public void ShowPlayPanel()
@@ -837,8 +841,9 @@ public class MainMenu : MonoBehaviour
     private System.Collections.IEnumerator LoadLevelAfterCutscene(int levelIndex, VideoPlayer specificCutscene)
     {
         Debug.Log($"Waiting for {specificCutscene.name} to finish...");
-        // Polls one frame at a time. isPlaying can still be false on the first frame after Play()
-        // while the video prepares, so this loop may exit at once and load the level early.
+        // Polls one frame at a time. isPlaying can still be false for a few frames after Play()
+        // while the video prepares, so the wait for the end starts once it plays.
+        yield return new WaitUntil(() => specificCutscene.isPlaying);
         while (specificCutscene.isPlaying)
         {
             yield return null;
@@ -1014,6 +1019,7 @@ public class MainMenu : MonoBehaviour
     private System.Collections.IEnumerator LoadLevelAfterCutscene(int levelIndex)
     {
         Debug.Log("Waiting for cutsceneforlevel to finish...");
+        yield return new WaitUntil(() => cutsceneforlevel.isPlaying);
         while (cutsceneforlevel.isPlaying)
         {
             yield return null;

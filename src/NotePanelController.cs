@@ -108,6 +108,8 @@ public class NotePanelController : MonoBehaviour
         // Resetting positions and alpha sets up the next opening to replay from the start.
         photo.rectTransform.anchoredPosition = photoStartPos;
         noteText.rectTransform.anchoredPosition = textStartPos;
+        isPhotoSliding = false;
+        isTextSliding = false;
 
         notePanel.SetActive(false); // Скрываем панель
         Cursor.visible = false; // Скрываем курсор

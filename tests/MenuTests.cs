@@ -61,6 +61,11 @@ public class MenuTests
         Engine.Step();
         Assert.False(menu.playPanel1.activeSelf);
         Assert.True(menu.playButton.activeSelf && menu.versionName.activeSelf && menu.splash1.activeSelf && menu.tortenorLogos[0].activeSelf);
+        menu.OnSoundButtonClicked();
+        Engine.Tap(KeyCode.Escape);
+        Engine.Step();
+        Assert.False(menu.graphicsButton.activeSelf || menu.controlsButton.activeSelf || menu.soundButton.activeSelf || menu.settingsExitButton.activeSelf);
+        Assert.True(menu.playButton.activeSelf && !menu.soundPanel.activeSelf);
 
         var tooltip = Object.FindObjectOfType<TooltipController>();
         tooltip.ShowTooltip();

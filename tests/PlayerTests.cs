@@ -128,6 +128,9 @@ public class PlayerTests
         Assert.False(rig.settings.settingsPanel.activeSelf);
         Assert.False(rig.settings.FPSTypeOptions[1].activeSelf);
         Assert.True(rig.player.MainPanel.activeSelf);
+        rig.settings.ShowSettingsPanel();
+        rig.settings.OnBackButtonClicked();
+        Assert.False(rig.settings.settingsPanel.activeSelf);
 
         Engine.MoveMouse(10f, 0f);
         Engine.Step();
