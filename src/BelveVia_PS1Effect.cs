@@ -17,7 +17,7 @@ public class BelveVia_PS1Effect : MonoBehaviour
 
         /// <summary>
         /// Only called by the built-in render pipeline. The material is made lazily and then kept
-        /// for later frames.
+        /// for later frames while the component stays enabled.
         /// </summary>
         private void OnRenderImage(RenderTexture source, RenderTexture destination)
     {
@@ -36,6 +36,12 @@ public class BelveVia_PS1Effect : MonoBehaviour
         {
             Graphics.Blit(source, destination);  // если эффект выключен - просто копируем изображение
         }
+    }
+    
+        private void OnDisable()
+    {
+        if (material != null)
+            DestroyImmediate(material);
     }
     
         /// <summary>

@@ -23,6 +23,7 @@ public class BloodDecalManager : MonoBehaviour
     /// Ordered oldest first, so index 0 is the one recycled when the limit is reached.
     /// </summary>
     private List<GameObject> activeDecals;
+    private Dictionary<GameObject, Coroutine> lifetimes = new Dictionary<GameObject, Coroutine>();
 
     void Start()
     {
@@ -79,9 +80,9 @@ public class BloodDecalManager : MonoBehaviour
                     decal.transform.rotation = decalRotation;
 
                     activeDecals.Add(decal);
-                    // Each decal gets its own timer. A decal that is recycled early is skipped
-                    // later by the Contains check.
-                    StartCoroutine(RemoveDecalAfterLifetime(decal));
+                    // Each decal gets its own timer. A decal that is recycled early has its timer
+                    // stopped, so it cannot cut the decal's next use short.
+                    lifetimes[decal] = StartCoroutine(RemoveDecalAfterLifetime(decal));
                 }
             }
         }
@@ -96,6 +97,7 @@ public class BloodDecalManager : MonoBehaviour
             // Переиспользуем самый старый объект
             GameObject oldestDecal = activeDecals[0];
             activeDecals.RemoveAt(0);
+            StopCoroutine(lifetimes[oldestDecal]);
             ReturnToPool(oldestDecal);
         }
 
@@ -118,8 +120,7 @@ public class BloodDecalManager : MonoBehaviour
     {
         yield return new WaitForSeconds(decalLifetime);
         
-        // The decal may already have been recycled by GetPooledDecal. Without this check, it would
-        // be enqueued twice.
+        // Guards the pool against taking the same decal twice.
         if (activeDecals.Contains(decal))
         {
             activeDecals.Remove(decal);

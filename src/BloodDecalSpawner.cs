@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Turns hits on objects that carry a BloodPainter into painted blood through UV coordinates. The
-/// pooled decal object is destroyed straight after each paint.
+/// pooled decal object goes back to the pool straight after each paint.
 /// </summary>
 public class BloodDecalSpawner : MonoBehaviour
 {
@@ -94,10 +94,7 @@ public class BloodDecalSpawner : MonoBehaviour
                             // The same UV gets painted numDecals times, because the position does
                             // not change inside this loop.
                             painter.PaintBlood(uvCoord, newPosition);
-                            // Destroys the object instead of putting it back, so every paint uses
-                            // up one pooled object for good. When the queue is empty, nothing more
-                            // is painted.
-                            ReturnToPool(decal); // 🔥 Уничтожаем декаль сразу
+                            ReturnToPool(decal); // 🔥 Возвращаем декаль в пул сразу
                             currentDecalCount--;
                             maxAvailableDecals--;
                         }
@@ -127,8 +124,8 @@ public class BloodDecalSpawner : MonoBehaviour
 
     void ReturnToPool(GameObject decal)
     {
-        // The destroyed object was already dequeued, so the rebuild below only removes copies of
-        // it that are still in the queue.
+        // The decal was already dequeued, so the rebuild below only removes copies of it that are
+        // still in the queue before it goes back at the end.
         if (decal != null)
         {
             // 🔥 Убираем декаль из очереди (у Queue нет Remove)
@@ -142,7 +139,8 @@ public class BloodDecalSpawner : MonoBehaviour
             }
 
             decalPool = newQueue; // Перезаписываем очередь
-            Destroy(decal);
+            decal.SetActive(false);
+            decalPool.Enqueue(decal);
         }
     }
 }

@@ -21,6 +21,7 @@ public class BloodManager : MonoBehaviour
     /// pool.
     /// </summary>
     private List<GameObject> activeDecals;
+    private Dictionary<GameObject, Coroutine> lifetimes = new Dictionary<GameObject, Coroutine>();
 
     void Start()
     {
@@ -94,7 +95,7 @@ public class BloodManager : MonoBehaviour
                 decal.transform.localScale = Vector3.one * scaleMultiplier;
 
                 activeDecals.Add(decal);
-                StartCoroutine(RemoveDecalAfterLifetime(decal));
+                lifetimes[decal] = StartCoroutine(RemoveDecalAfterLifetime(decal));
             }
         }
     }
@@ -107,6 +108,8 @@ public class BloodManager : MonoBehaviour
         {
             GameObject oldestDecal = activeDecals[0];
             activeDecals.RemoveAt(0);
+            // Its old timer must not cut the decal's next use short.
+            StopCoroutine(lifetimes[oldestDecal]);
             ReturnToPool(oldestDecal);
         }
 
@@ -129,8 +132,7 @@ public class BloodManager : MonoBehaviour
     {
         yield return new WaitForSeconds(decalLifetime);
         
-        // Skips decals that have already been recycled, so the queue never gets the same object
-        // twice.
+        // Guards the pool against taking the same object twice.
         if (activeDecals.Contains(decal))
         {
             activeDecals.Remove(decal);

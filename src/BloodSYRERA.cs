@@ -125,6 +125,10 @@ public class BloodSYRERA : MonoBehaviour
     private void UpdateBloodTexture()
     {
         RenderTexture.active = bloodRenderTexture;
+        // Drawn outside the GUI pass, so the texture's own pixel projection is loaded, with y going
+        // up as in UV.
+        GL.PushMatrix();
+        GL.LoadPixelMatrix(0, 1024, 0, 1024);
         
         // Clears everything before each redraw, so splats that have expired disappear.
         GL.Clear(true, true, Color.clear);
@@ -147,8 +151,9 @@ public class BloodSYRERA : MonoBehaviour
             if (splat.isGround)
             {
                 // The rotation must be undone after each draw, or it will build up over the
-                // following splats.
-                GUIUtility.RotateAroundPivot(180, splatRect.center);
+                // following splats. A half turn about the centre c maps p to 2c - p.
+                GL.PushMatrix();
+                GL.MultMatrix(Matrix4x4.TRS(splatRect.center * 2, Quaternion.Euler(0, 0, 180), Vector3.one));
             }
             
             Graphics.DrawTexture(
@@ -161,11 +166,12 @@ public class BloodSYRERA : MonoBehaviour
             
             if (splat.isGround)
             {
-                GUIUtility.RotateAroundPivot(-180, splatRect.center);
+                GL.PopMatrix();
             }
             
         }
         
+        GL.PopMatrix();
         RenderTexture.active = null;
     }
 
@@ -180,9 +186,12 @@ public class BloodSYRERA : MonoBehaviour
     {
         if (bloodRenderTexture != null)
         {
-            // Release frees the GPU memory. The Material made in Awake is not destroyed here.
+            // Release frees the GPU memory; Destroy removes the texture object itself.
             bloodRenderTexture.Release();
+            Destroy(bloodRenderTexture);
         }
+        
+        Destroy(bloodMaterial);
         
         if (bloodPlane != null)
         {

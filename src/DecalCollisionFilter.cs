@@ -19,9 +19,14 @@ public class DecalCollisionFilter : MonoBehaviour
             // Устанавливаем слой декали, чтобы её можно было фильтровать
             decalCollider.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 
-            // Включаем коллизии с землей и стенами
-            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), groundLayer, false);
-            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), wallLayer, false);
+            // Включаем коллизии с землей и стенами: каждый слой из масок
+            for (int layer = 0; layer < 32; layer++)
+            {
+                if ((groundLayer.value & (1 << layer)) != 0)
+                    Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), layer, false);
+                if ((wallLayer.value & (1 << layer)) != 0)
+                    Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), layer, false);
+            }
         }
     }
 }

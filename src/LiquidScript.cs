@@ -58,10 +58,11 @@ public class LiquidScript : MonoBehaviour
             newVertices[i] = v;
 
             // Пересчёт нормалей для восстановления блеска
+            // The slope is the height's derivative along x; along z it is flat.
             newNormals[i] = new Vector3(
-                -Mathf.Cos(Time.time * waveSpeed + v.x * waveFrequency) * waveHeight,
+                -Mathf.Cos(Time.time * waveSpeed + v.x * waveFrequency) * waveFrequency * waveHeight,
                 1,
-                -Mathf.Cos(Time.time * waveSpeed + v.z * waveFrequency) * waveHeight
+                0
             ).normalized;
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class PSXShaderSwitcherWithExclusions : MonoBehaviour
@@ -8,6 +9,7 @@ public class PSXShaderSwitcherWithExclusions : MonoBehaviour
     private Material[] originalMaterials;   // Сохраненные оригинальные материалы
     private Renderer[] renderers;           // Все рендереры в сцене
     private bool isPSXShaderActive = false; // Флаг для отслеживания текущего состояния
+    private List<Material> psxMaterials = new List<Material>(); // Созданные PSX-материалы
 
     void Start()
     {
@@ -65,21 +67,22 @@ public class PSXShaderSwitcherWithExclusions : MonoBehaviour
     {
         foreach (var renderer in renderers)
         {
-            // Checks the shared material before the material property below makes a per-renderer
-            // copy.
-            if (renderer.sharedMaterial == null || IsMaterialExcluded(renderer.sharedMaterial))
+            // Renderers destroyed since Start are skipped. Only the shared material is read, so no
+            // per-renderer copy is made.
+            if (renderer == null || renderer.sharedMaterial == null || IsMaterialExcluded(renderer.sharedMaterial))
                 continue;
 
             // Создаем PSX-материал
             Material psxMaterial = new Material(psxShader);
+            psxMaterials.Add(psxMaterial);
 
             // Переносим параметры основного материала (_MainTex, _Color и т.д.)
-            if (renderer.material != null)
+            if (renderer.sharedMaterial != null)
             {
-                psxMaterial.CopyPropertiesFromMaterial(renderer.material);
+                psxMaterial.CopyPropertiesFromMaterial(renderer.sharedMaterial);
 
                 // Явно переносим цвет
-                psxMaterial.SetColor("_Color", renderer.material.color);
+                psxMaterial.SetColor("_Color", renderer.sharedMaterial.color);
 
                 psxMaterial.SetFloat("_ObjectDithering", 1);
 
@@ -120,8 +123,12 @@ public class PSXShaderSwitcherWithExclusions : MonoBehaviour
             // renderers are skipped.
             if (originalMaterials[i] != null && renderers[i] != null)
             {
+                // The PSX material made by the last switch is no longer used once restored.
+                if (psxMaterials.Contains(renderers[i].sharedMaterial))
+                    Destroy(renderers[i].sharedMaterial);
                 renderers[i].material = originalMaterials[i];
             }
         }
+        psxMaterials.Clear();
     }
 }

@@ -14,8 +14,8 @@ public class ParticleAttachment : MonoBehaviour
     {
         if (particleSystems.Length > 0)
         {
-            // The buffer is sized from the first system only, so systems with a higher
-            // maxParticles get truncated to this count.
+            // Sized from the first system; Update grows it for a system with a higher
+            // maxParticles, so none is truncated.
             particles = new ParticleSystem.Particle[particleSystems[0].main.maxParticles];
         }
     }
@@ -26,15 +26,21 @@ public class ParticleAttachment : MonoBehaviour
         {
             if (ps == null) continue;
 
+            if (particles.Length < ps.main.maxParticles)
+                particles = new ParticleSystem.Particle[ps.main.maxParticles];
             int numParticles = ps.GetParticles(particles);
+            // Positions of a local-space system are relative to its transform, while rays work in
+            // world space.
+            bool local = ps.main.simulationSpace == ParticleSystemSimulationSpace.Local;
 
             for (int i = 0; i < numParticles; i++)
             {
                 RaycastHit hit;
+                Vector3 position = local ? ps.transform.TransformPoint(particles[i].position) : particles[i].position;
                 // Particles with nothing below them within the mask keep moving unchanged.
-                if (Physics.Raycast(particles[i].position, Vector3.down, out hit, Mathf.Infinity, collisionMask))
+                if (Physics.Raycast(position, Vector3.down, out hit, Mathf.Infinity, collisionMask))
                 {
-                    particles[i].position = hit.point;
+                    particles[i].position = local ? ps.transform.InverseTransformPoint(hit.point) : hit.point;
                     particles[i].velocity = Vector3.zero;
                 }
             }

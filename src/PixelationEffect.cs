@@ -23,6 +23,12 @@ public class PixelationEffect : MonoBehaviour
         pixelationMaterial = new Material(pixelationShader);
     }
 
+    void OnDestroy()
+    {
+        if (pixelationMaterial != null)
+            DestroyImmediate(pixelationMaterial);
+    }
+
     void OnRenderImage(RenderTexture src, RenderTexture dest)
     {
         // A null material (no shader found) passes the frame through unchanged instead of leaving

@@ -96,6 +96,7 @@ public class BloodTests
             crate = Surface<BoxCollider>("Crate", new Vector3(0, 0.5f, 6), Vector3.one);
             spawner = Spray<BloodDecalSpawner>();
             spawner.bloodDecalPrefab = decal;
+            spawner.maxDecals = 1;
             receiver = Spray<BloodRcv1>();
             receiver.bloodPainter = painter;
             splats = Spray<BloodSYRERA>();
@@ -115,6 +116,10 @@ public class BloodTests
         Assert.Equal(Color.red, texture.GetPixel(0, 1023));
         Assert.Equal(Color.white, texture.GetPixel(3, 1023));
         Assert.Contains("Warning: UV = (0,0)! Проверь UV-развертку объекта!", Engine.Log);
+        // A pool of one decal keeps painting: each paint hands its decal back.
+        Hit(spawner, wall, new Vector3(1, 0.1f, -1), Vector3.up);
+        Engine.Step();
+        Assert.Equal(Color.red, texture.GetPixel(768, 256));
 
         GameObject plane = GameObject.Find("BloodPlane");
         Assert.IsType<RenderTexture>(plane.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));

@@ -138,7 +138,10 @@ public class WorldEffectsTests
             drops = new GameObject("Drops").AddComponent<ParticleSystem>();
             drops.transform.SetPositionAndRotation(new Vector3(1, 3, 1), Quaternion.LookRotation(Vector3.down));
             var attach = drops.gameObject.AddComponent<ParticleAttachment>();
-            attach.particleSystems = new[] { drops };
+            var mist = new GameObject("Mist").AddComponent<ParticleSystem>();
+            var limit = mist.main;
+            limit.maxParticles = 1; // listed first, it holds fewer particles than the drops
+            attach.particleSystems = new[] { mist, drops };
             attach.collisionMask = LayerMask.GetMask("Ground");
             camera = new GameObject("Camera").AddComponent<Camera>();
             dust = new GameObject("Dust").AddComponent<ParticleSystem>();
@@ -163,7 +166,7 @@ public class WorldEffectsTests
         Engine.Step(2);
         var settled = new ParticleSystem.Particle[3];
         Assert.Equal(3, drops.GetParticles(settled));
-        Assert.All(settled, p => Assert.True(Near(new Vector3(1, 0.1f, 1), p.position) && p.velocity == Vector3.zero));
+        Assert.All(settled, p => Assert.True(Near(new Vector3(1, 0.1f, 1), drops.transform.TransformPoint(p.position)) && p.velocity == Vector3.zero));
         Assert.Equal(0.5f, dust.main.startSizeMultiplier);
         camera.transform.position = new Vector3(0, 0, -5);
         Engine.Step();

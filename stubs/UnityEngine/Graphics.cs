@@ -22,11 +22,10 @@ namespace UnityEngine
     public static class GL
     {
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-    }
-
-    public static class GUIUtility
-    {
-        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
+        public static void PushMatrix() { }
+        public static void PopMatrix() { }
+        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
+        public static void MultMatrix(Matrix4x4 m) { }
     }
 
     public static class Gizmos

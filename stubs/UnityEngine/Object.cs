@@ -34,6 +34,10 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             World.ScheduleDestroy(obj, t);
         }
+        public static void DestroyImmediate(Object obj)
+        {
+            if (!IsNull(obj)) World.DestroyNow(obj);
+        }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -35,12 +35,14 @@ namespace UnityEngine
             foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true)) ps.particles.Clear();
         }
 
+        // Particles live in the system's local space (the engine's default simulation space): they
+        // start at its origin, move along its forward axis and follow its transform.
         public void Emit(int count)
         {
-            Vector3 velocity = transform.forward * startSpeed.constant;
+            Vector3 velocity = Vector3.forward * startSpeed.constant;
             float life = startLifetime.constant;
             for (int i = 0; i < count && particles.Count < maxParticles; i++)
-                particles.Add(new Particle { position = transform.position, velocity = velocity, remainingLifetime = life });
+                particles.Add(new Particle { position = Vector3.zero, velocity = velocity, remainingLifetime = life });
         }
 
         public int GetParticles(Particle[] particles)
@@ -59,11 +61,12 @@ namespace UnityEngine
         internal override void EngineUpdate()
         {
             float dt = Time.deltaTime;
+            Vector3 gravity = Quaternion.Inverse(transform.rotation) * Physics.gravity;
             for (int i = particles.Count - 1; i >= 0; i--)
             {
                 Particle p = particles[i];
                 p.remainingLifetime -= dt;
-                p.velocity += Physics.gravity * gravityModifier * dt;
+                p.velocity += gravity * gravityModifier * dt;
                 p.position += p.velocity * dt;
                 if (p.remainingLifetime <= 0f) particles.RemoveAt(i); else particles[i] = p;
             }
@@ -104,6 +107,7 @@ namespace UnityEngine
             public float startSizeMultiplier { get => system.startSize; set => system.startSize = value; }
             public MinMaxCurve gravityModifier { get => system.gravityModifier; set => system.gravityModifier = value.constant; }
             public int maxParticles { get => system.maxParticles; set => system.maxParticles = Math.Max(0, value); }
+            public ParticleSystemSimulationSpace simulationSpace => ParticleSystemSimulationSpace.Local;
         }
 
         public struct MinMaxCurve
@@ -120,6 +124,8 @@ namespace UnityEngine
             public Vector3 velocity { get; set; }
         }
     }
+
+    public enum ParticleSystemSimulationSpace { Local, World }
 
     public struct ParticleCollisionEvent
     {

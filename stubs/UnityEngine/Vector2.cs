@@ -51,6 +51,7 @@ namespace UnityEngine
         public static bool operator !=(Vector2 lhs, Vector2 rhs) => !(lhs == rhs);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
         public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
         public override bool Equals(object other) => other is Vector2 v && Equals(v);
