@@ -42,6 +42,7 @@ public class FootAttack : MonoBehaviour
         // Pressing F while the foot is active turns it off at once, and no animation or timed
         // shut-off starts.
         isActive = !isActive;
+        CancelInvoke(nameof(DeactivateFoot));
 
         if (footObject != null)
         {
@@ -53,6 +54,10 @@ public class FootAttack : MonoBehaviour
         {
             animator.SetTrigger("FootAttack");
             Debug.Log("Запущена анимация удара ногой.");
+        }
+
+        if (isActive)
+        {
             Invoke(nameof(DeactivateFoot), footLifetime);
         }
     }

@@ -97,8 +97,8 @@ public class GunController : MonoBehaviour
             gunAudioSource.PlayOneShot(singleShotSound);
         }
 
-        // The next shot waits a fixed second; fireRateSingleShot is not used.
-        yield return new WaitForSeconds(1f);
+        // The next shot waits fireRateSingleShot seconds.
+        yield return new WaitForSeconds(fireRateSingleShot);
 
         if (gameObject.activeInHierarchy)
         {
@@ -206,13 +206,18 @@ public class GunController : MonoBehaviour
     }
 
     /// <summary>
-    /// Switching weapons off stops any shot or burst already running and resets the animator, so
-    /// the gun starts fresh when shown again.
+    /// Switching weapons off stops any shot or burst already running, resets the animator and
+    /// clears a flash cut short, so the gun starts fresh when shown again.
     /// </summary>
     void OnDisable()
     {
         Debug.Log("Gun disabled, resetting state.");
         ResetState();
+        if (muzzleFlashImage != null)
+        {
+            muzzleFlashImage.sprite = null;
+            muzzleFlashImage.color = new Color(0f, 0f, 0f, 0f);
+        }
     }
 
 }

@@ -43,13 +43,18 @@ public class GunController2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Stopping the coroutines also cancels a pending muzzle flash, which can leave the flash image
-    /// visible.
+    /// Stopping the coroutines also cancels a pending muzzle flash, so the flash image is cleared
+    /// here.
     /// </summary>
     public void ResetState()
     {
         _canShoot = true;
         StopAllCoroutines();
+        if (muzzleFlashImage != null)
+        {
+            muzzleFlashImage.sprite = null;
+            muzzleFlashImage.color = new Color(0f, 0f, 0f, 0f);
+        }
     }
 
     IEnumerator ShootLBM()
@@ -81,13 +86,13 @@ public class GunController2 : MonoBehaviour
 
         for (int i = 0; i < pelletCount; i++)
         {
-            // Offsets are added to a unit vector, so with spread 3 they dominate the barrel
-            // direction before normalising.
+            // The offsets are angles in degrees, so with spread 3 each pellet stays within a few
+            // degrees of the barrel direction.
             Vector3 shootDirection = new(Random.Range(-spread, spread), Random.Range(-spread, spread), Random.Range(-spread, spread));
 
             // Shoots along negative forward, so this object's forward must point back from the
             // muzzle.
-            Vector3 direction = -transform.forward + shootDirection;
+            Vector3 direction = transform.rotation * Quaternion.Euler(shootDirection) * Vector3.back;
             direction.Normalize();
 
             RaycastHit hit;

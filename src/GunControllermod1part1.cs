@@ -157,11 +157,19 @@ public class GunControllermod1part1 : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the animator is reset here; the shooting flags are left as they are.
+    /// Deactivation stops a pending shot and flash, so the shooting flags and the flash are reset
+    /// here along with the animator.
     /// </summary>
     private void OnDisable()
     {
         Debug.Log("GunControllerMod1Part1 disabled, resetting state.");
+        _canShoot = true;
+        _isShooting = false;
+        if (muzzleFlashImage != null)
+        {
+            muzzleFlashImage.sprite = null;
+            muzzleFlashImage.color = new Color(0f, 0f, 0f, 0f);
+        }
         if (_animatorGunAnimatorControllerMod1part1 != null)
         {
             _animatorGunAnimatorControllerMod1part1.ResetAllTriggers();

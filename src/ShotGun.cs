@@ -147,8 +147,9 @@ public class Shotgun : MonoBehaviour
 
         // Направляем пулю с учетом разброса
         Vector3 bulletDirection = new Vector3(UnityEngine.Random.Range(-spreadAngle, spreadAngle), UnityEngine.Random.Range(-spreadAngle, spreadAngle), 0);
-        // The offset is turned into world space so the spread follows the barrel's orientation.
-        Vector3 finalDirection = (bulletSpawnPoint.forward + bulletSpawnPoint.TransformDirection(bulletDirection));
+        // The offsets are angles in degrees, turned in the barrel's frame so the spread follows
+        // its orientation.
+        Vector3 finalDirection = bulletSpawnPoint.rotation * Quaternion.Euler(bulletDirection) * Vector3.forward;
 
         // Throws if the prefab has no BulletShotgun component.
         bullet.GetComponent<BulletShotgun>().Initialize(pelletDamage, finalDirection);
@@ -246,11 +247,17 @@ public class Shotgun : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabling mid-shot resets the gun, so it can fire right away once it is enabled again.
+    /// Disabling mid-shot resets the gun, so it can fire right away once it is enabled again, and
+    /// clears a flash cut short.
     /// </summary>
     void OnDisable()
     {
         Debug.Log("Shotgun disabled, resetting state."); // Лог отключения объекта
         ResetState();
+        if (muzzleFlashImage != null)
+        {
+            muzzleFlashImage.sprite = null;
+            muzzleFlashImage.color = new Color(0f, 0f, 0f, 0f);
+        }
     }
 }

@@ -343,12 +343,15 @@ public class WeaponManager : MonoBehaviour
 
     /// <summary>
     /// Shooting is re-enabled one second after the menu closes, which stops the click that picked a
-    /// weapon from also firing.
+    /// weapon from also firing; not while the menu has been opened again.
     /// </summary>
     private IEnumerator RestoreShooting()
     {
         yield return new WaitForSeconds(1f); // Важно подождать, чтобы убедиться, что Time.timeScale = 1f уже установлен
-        canShoot = true;        // Разрешаем стрельбу
+        if (!IsWeaponSelectionOpen)
+        {
+            canShoot = true;        // Разрешаем стрельбу
+        }
     }
 
     /// <summary>
@@ -403,6 +406,7 @@ public class WeaponManager : MonoBehaviour
 
         if (index == 1) // Если выбран мод 1
         {
+            isModActive = true;
             weapon1mod1part1.SetActive(true);
             weapon1mod1part2.SetActive(true);
 
@@ -416,6 +420,7 @@ public class WeaponManager : MonoBehaviour
         }
         else if (currentWeapon == weapon1)
         {
+            isModActive = false;
             weapon1Animator.Rebind();
             weapon1Animator.Update(0f);
             weapon1Animator.SetTrigger("TakeRevolver");
@@ -614,14 +619,14 @@ public class WeaponManager : MonoBehaviour
 
     /// <summary>
     /// Re-shows the current weapon unless SetWeaponActivation(false) has blocked it; with the mod
-    /// on, both parts come back.
+    /// held, both parts come back.
     /// </summary>
     public void ActivateCurrentWeapon()
     {
         // Проверяем, разрешена ли активация оружия
         if (!canActivateWeapons) return;
 
-        if (isModActive)
+        if (currentWeapon == weapon1mod1part1 || currentWeapon == weapon1mod1part2)
         {
             weapon1mod1part1.SetActive(true);
             weapon1mod1part2.SetActive(true);
@@ -668,9 +673,12 @@ public class WeaponManager : MonoBehaviour
         Debug.Log("Unlock message: " + message);  // Добавьте это для проверки
         unlockMessageText.text = message;
         unlockMessageText.gameObject.SetActive(true);
-        // Each message starts its own hide timer, so an earlier timer can hide a newer message
-        // before its full duration.
-        StartCoroutine(HideUnlockMessage());
+        // A newer message stops the earlier hide timer, so it shows for its full duration.
+        if (currentMessageCoroutine != null)
+        {
+            StopCoroutine(currentMessageCoroutine);
+        }
+        currentMessageCoroutine = StartCoroutine(HideUnlockMessage());
     }
 
     private IEnumerator HideUnlockMessage()
@@ -737,6 +745,7 @@ public class WeaponManager : MonoBehaviour
             // Обновляем анимации для выбранного оружия
             if (currentWeapon == weapon1)
             {
+                isModActive = false;
                 weapon1Animator.SetTrigger("TakeRevolver");
             }
             else if (currentWeapon == weapon2)

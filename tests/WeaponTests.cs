@@ -118,6 +118,23 @@ public class WeaponTests
         rig.manager.ReactivateWeapon(held);
         Assert.True(rig.part1.activeSelf && rig.part2.activeSelf);
         Assert.Same(held, rig.manager.GetCurrentWeapon());
+
+        // E, key 1 and ActivateCurrentWeapon go on from the form last chosen, by the menu or by key.
+        Press(KeyCode.E);
+        Engine.RunFor(1f);
+        Assert.True(rig.weapon1.activeSelf);
+        Assert.False(rig.part1.activeSelf || rig.part2.activeSelf);
+        Press(KeyCode.E);
+        Engine.RunFor(1f);
+        Press(KeyCode.Alpha1);
+        Press(KeyCode.E);
+        Engine.RunFor(1f);
+        Assert.True(rig.part1.activeSelf && rig.part2.activeSelf);
+        rig.manager.EnableWeapon(2);
+        Press(KeyCode.Q);
+        rig.manager.ActivateCurrentWeapon();
+        Assert.True(rig.weapon2.activeSelf);
+        Assert.False(rig.part1.activeSelf || rig.part2.activeSelf);
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
@@ -203,6 +220,19 @@ public class WeaponTests
         Press(KeyCode.Mouse1);
         Engine.RunFor(0.5f);
         Assert.True(bottle == null);
+
+        // Put away within the cooldown of their shots, both parts fire again once they are back.
+        Press(KeyCode.Mouse0);
+        rig.part1.SetActive(false);
+        rig.part2.SetActive(false);
+        Engine.Step();
+        rig.part1.SetActive(true);
+        rig.part2.SetActive(true);
+        Engine.RunFor(1.1f);
+        int before = Bullets();
+        Press(KeyCode.Mouse0);
+        Press(KeyCode.Mouse1);
+        Assert.Equal(before + 2, Bullets());
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
@@ -255,7 +285,6 @@ public class WeaponTests
         SandHangMan hangMan = null;
         var rig = WeaponRig.Load(r =>
         {
-            r.manager.shotgun.spread = 0.005f;
             fantom = WeaponRig.Enemy<Fantom2>(new Vector3(0, 0.5f, 5));
             hangMan = WeaponRig.Enemy<SandHangMan>(new Vector3(0, 0.5f, 60));
         });
@@ -268,6 +297,7 @@ public class WeaponTests
         Press(KeyCode.Mouse1);
         Assert.Equal(8, Hits("Fantom2"));
 
+        rig.manager.shotgun.spread = 0.005f;
         Engine.RunFor(1.6f);
         Assert.False(fantom.gameObject.activeSelf);
         Press(KeyCode.Mouse0);
@@ -339,6 +369,15 @@ public class WeaponTests
         Assert.Equal(3, Object.FindObjectsOfType<BulletShotgun>().Length);
         Engine.RunFor(0.6f);
         Assert.Equal(0, Object.FindObjectsOfType<BulletShotgun>().Length);
+
+        // The default spread of 15 keeps every pellet within that many degrees of the barrel.
+        ground.SetActive(false);
+        Object.FindObjectOfType<Shotgun>().spreadAngle = 15f;
+        Transform muzzle = rig.weapon1.GetComponent<GunController>().bulletSpawnPoint;
+        Press(KeyCode.Mouse0);
+        Assert.Equal(3, Object.FindObjectsOfType<BulletShotgun>().Length);
+        Assert.All(Object.FindObjectsOfType<BulletShotgun>(),
+            p => Assert.True(Vector3.Angle(p.transform.position - muzzle.position, muzzle.forward) < 22f));
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
