@@ -166,7 +166,7 @@ public class Sectarian : MonoBehaviour
         damageThreshold -= amount;
         ShowBloodEffect(hitPoint);
 
-        if (damageThreshold <= 0)
+        if (damageThreshold <= 0 || currentHealthSectarian <= 0)
         {
             ActivateRagdoll();
         }
@@ -287,6 +287,7 @@ public class Sectarian : MonoBehaviour
             {
                 StopCoroutine(damageCoroutine);
                 damageCoroutine = null;
+                isAttacking = false;
             }
         }
     }

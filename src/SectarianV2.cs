@@ -87,9 +87,8 @@ public class SectarianV2 : MonoBehaviour
         if (Physics.Raycast(transform.position + Vector3.up * 2, Vector3.down, out hit, 5f, LayerMask.GetMask("whatIsGround")))
         {
             Vector3 newPosition = transform.position + direction * moveSpeed * Time.deltaTime;
-            // The height never drops, so the enemy climbs onto higher ground but does not step
-            // down.
-            newPosition.y = Mathf.Max(hit.point.y, transform.position.y);
+            // The enemy keeps to the ground below it, up a rise and down a ledge alike.
+            newPosition.y = hit.point.y;
             transform.position = newPosition;
         }
 

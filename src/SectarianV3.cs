@@ -159,6 +159,8 @@ public class SectarianV3 : MonoBehaviour
     {
         isDead = true;
         animator.enabled = false;
+        // A swing still being wound up is dropped, so its hitbox never comes back on.
+        StopAllCoroutines();
 
         if (deathEffect != null)
             deathEffect.Play();

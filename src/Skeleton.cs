@@ -225,7 +225,7 @@ public class Skeleton : MonoBehaviour
 
         ShowBloodEffect(hitPoint);
 
-        if (damageThreshold <= 0)
+        if (damageThreshold <= 0 || currentHealthSkeleton <= 0)
         {
             ActivateRagdoll();
         }

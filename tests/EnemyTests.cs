@@ -153,6 +153,19 @@ public class EnemyTests
         Assert.False(Bone(skeleton.gameObject).isKinematic);
         Assert.False(skeleton.GetComponent<Collider>().enabled);
         Assert.Equal(0, Engine.ExceptionCount);
+
+        // Its health set below the ragdoll budget: the hit that spends it still ends it.
+        skeleton = OneEnemy<Skeleton>(new Vector3(0f, 0f, 20f), "Model.010", out hp, (enemy, skeleton) =>
+        {
+            skeleton.whatIsGround = LayerMask.GetMask("whatIsGround");
+            skeleton.maxHealth = 50;
+        });
+        Engine.RunFor(0.5f);
+        skeleton.TakeDamage(50, skeleton.transform.position);
+        float deadAt = skeleton.transform.position.z;
+        Engine.RunFor(1f);
+        Assert.Equal(deadAt, skeleton.transform.position.z);
+        Assert.False(Bone(skeleton.gameObject).isKinematic);
     }
 
     // A cultist whose pivot stands at the player's height (its agent's base offset), the attack area before it.
@@ -169,6 +182,8 @@ public class EnemyTests
     {
         var sectarian = Cultist<Sectarian>(out PlayerHp hp);
         sectarian.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        // Its body narrower than its reach, so the player can bump into it and step back still in reach.
+        sectarian.GetComponent<BoxCollider>().size = new Vector3(0.6f, 2f, 0.6f);
         Engine.RunFor(0.5f);
         Assert.InRange(sectarian.transform.position.z, 6f, 7.5f);
         Engine.RunFor(1.2f);
@@ -177,21 +192,43 @@ public class EnemyTests
         Assert.Equal(75, hp.GetCurrentHp());
         Engine.RunFor(0.6f);
         Assert.Equal(50, hp.GetCurrentHp());
+        // The player bumps into it and steps back, still in its reach: it strikes on.
+        hp.transform.position = new Vector3(0f, 1f, 0.3f);
+        Engine.Step(3);
+        hp.transform.position = new Vector3(0f, 1f, 0f);
+        Engine.Step(3);
+        Assert.Equal(25, hp.GetCurrentHp());
 
         sectarian.TakeDamage(100, sectarian.transform.position);
         Assert.False(Bone(sectarian.gameObject).isKinematic);
         Assert.False(sectarian.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
         Engine.RunFor(3f);
-        Assert.Equal(50, hp.GetCurrentHp());
+        Assert.Equal(25, hp.GetCurrentHp());
         Assert.Equal(0, Engine.ExceptionCount);
+
+        // Its health set below the ragdoll budget: the hit that spends it ends it, though the player steps out and in.
+        sectarian = Cultist<Sectarian>(out hp);
+        sectarian.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        sectarian.MaxHealthSectarian = 60;
+        Engine.RunFor(1.5f);
+        sectarian.TakeDamage(60, sectarian.transform.position);
+        hp.transform.position = new Vector3(0f, 1f, -2f);
+        Engine.Step(2);
+        hp.transform.position = new Vector3(0f, 1f, 0f);
+        Engine.RunFor(1f);
+        Assert.Equal(75, hp.GetCurrentHp());
+        Assert.False(Bone(sectarian.gameObject).isKinematic);
     }
 
     [Fact]
     public void TheOtherCultistsHurtThroughTheirAttackObjectsAndDie()
     {
         var v2 = Cultist<SectarianV2>(out PlayerHp hp);
+        // It starts on a ledge a metre high and steps down off it on its way.
+        Ground(new Vector3(0f, 0.5f, 10f), new Vector3(4f, 1f, 10f));
         Engine.RunFor(1.5f);
         Assert.InRange(v2.transform.position.z, 1f, 1.5f);
+        Assert.Equal(0f, v2.transform.position.y);
         Assert.Equal(100, hp.GetCurrentHp());
         v2.EnableAttackObject();
         Engine.Step(3);
@@ -208,6 +245,8 @@ public class EnemyTests
         Assert.False(v3.attackObject.activeSelf);
         Engine.RunFor(1.5f);
         Assert.Equal(70, hp.GetCurrentHp());
+        // Killed as it winds up its next swing: the hitbox stays off.
+        Engine.RunFor(1.15f);
         v3.TakeDamage(135, v3.transform.position);
         Engine.RunFor(4.1f);
         Assert.True(v3 == null);
@@ -215,10 +254,8 @@ public class EnemyTests
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
-    [Fact]
-    public void TheSandHangManThrowsItsAxeFromAfarSwingsUpCloseAndDiesForGood()
-    {
-        var hangMan = OneEnemy<SandHangMan>(new Vector3(0f, 0f, 18f), "Model.002", out PlayerHp hp, (enemy, hangMan) =>
+    static SandHangMan HangMan(float z, out PlayerHp hp)
+        => OneEnemy<SandHangMan>(new Vector3(0f, 0f, z), "Model.002", out hp, (enemy, hangMan) =>
         {
             hangMan.bloodEffectPrefab = Blood();
             hangMan.mainAxe = Child(enemy, "HeldAxe", new Vector3(0.5f, 1f, 0.3f));
@@ -231,6 +268,11 @@ public class EnemyTests
             hangMan.attackPoint = Child(enemy, "AttackPoint", new Vector3(0f, 1f, 1.5f)).transform;
             hangMan.throwAxePoint = Child(enemy, "ThrowPoint", new Vector3(0.5f, 2f, 0.5f)).transform;
         });
+
+    [Fact]
+    public void TheSandHangManThrowsItsAxeFromAfarSwingsUpCloseAndDiesForGood()
+    {
+        var hangMan = HangMan(18f, out PlayerHp hp);
         Engine.RunFor(1.9f);
         Assert.Null(GameObject.Find("Axe(Clone)"));
         Engine.RunFor(0.3f);
@@ -256,6 +298,14 @@ public class EnemyTests
         Assert.False(hangMan.mainAxe.activeSelf);
         Engine.RunFor(8f);
         Assert.Equal(40, hp.GetCurrentHp());
+        Assert.Equal(0, Engine.ExceptionCount);
+
+        // Killed in the half second before its swing: the axe never comes.
+        hangMan = HangMan(3.5f, out hp);
+        Engine.RunFor(0.45f);
+        hangMan.TakeDamage(375, hangMan.transform.position);
+        Engine.RunFor(2f);
+        Assert.Equal(100, hp.GetCurrentHp());
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
