@@ -42,6 +42,11 @@ public class DynamicSoundManager : MonoBehaviour
             isPlaying = true;
             targetVolume = originalVolume;
         }
+        else if (foundObject)
+        {
+            // Back near a wall while the sound is still fading out: it fades in again.
+            targetVolume = originalVolume;
+        }
         else if (!foundObject && isPlaying)
         {
             targetVolume = 0f;

@@ -83,6 +83,12 @@ public class SoundTests
         Assert.True(drip.isPlaying);
         Assert.True(menuMusic.isPlaying && menuMusic.loop);
         Assert.InRange(hum.volume, 0.6f, 0.8f);
+        // Back at the wall while the hum still fades out: it fades in again.
+        player.position = new Vector3(0, 10, 0);
+        Engine.Step(10);
+        player.position = Vector3.zero;
+        Engine.RunFor(2.5f);
+        Assert.True(hum.volume > 0.6f);
 
         player.position = new Vector3(10, 0, 0);
         Engine.Step(10);
