@@ -23,6 +23,8 @@ public class PhotoModeController : MonoBehaviour
     private PlayerMovement playerMovement;
     private PauseManager pauseManager;
     private bool wasCursorLocked;
+    private bool wasKinematic;
+    private bool usedGravity;
     private GameObject mainUICanvas;
     /// <summary>
     /// Entry is gated: EnterPhotoMode does nothing unless this was set just before, and entering
@@ -95,7 +97,7 @@ public class PhotoModeController : MonoBehaviour
     {
         // Escape flips the pause state while in photo mode; the flag begins true on entry, so the
         // first Escape resumes.
-        if (isPhotoModeActive && Input.GetKeyDown(KeyCode.Escape))
+        if (isPhotoModeActive && playerMovement != null && Input.GetKeyDown(KeyCode.Escape))
         {
             if (!isPausedInPhotoMode)
             {
@@ -262,7 +264,10 @@ public class PhotoModeController : MonoBehaviour
         Rigidbody rb = GetComponent<Rigidbody>();
         if (rb != null)
         {
-            // Kinematic with no gravity so the rig does not fall while flying freely.
+            // Kinematic with no gravity so the rig does not fall while flying freely; the body's
+            // own values are saved for exit.
+            wasKinematic = rb.isKinematic;
+            usedGravity = rb.useGravity;
             rb.isKinematic = true;
             rb.useGravity = false;
         }
@@ -293,8 +298,10 @@ public class PhotoModeController : MonoBehaviour
         Cursor.lockState = CursorLockMode.None;
         Cursor.visible = true;
         
-        // Called without the null check used above, so a scene with no PlayerMovement throws here.
-        playerMovement.PauseGame();
+        if (playerMovement != null)
+        {
+            playerMovement.PauseGame();
+        }
         
         if (enterPhotoModeButton != null)
         {
@@ -405,9 +412,9 @@ public class PhotoModeController : MonoBehaviour
         Rigidbody rb = GetComponent<Rigidbody>();
         if (rb != null)
         {
-            // Leaves the body kinematic with gravity off, the same values entry sets.
-            rb.isKinematic = true;
-            rb.useGravity = false;
+            // The body gets back the values it had before entry.
+            rb.isKinematic = wasKinematic;
+            rb.useGravity = usedGravity;
         }
         
         if (photoCamera != null)
@@ -437,7 +444,10 @@ public class PhotoModeController : MonoBehaviour
         // The cursor is shown only if it was not locked before entry.
         Cursor.visible = !wasCursorLocked;
         
-        playerMovement.ResumeGame();
+        if (playerMovement != null)
+        {
+            playerMovement.ResumeGame();
+        }
         
         if (enterPhotoModeButton != null)
         {

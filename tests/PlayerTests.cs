@@ -172,7 +172,9 @@ public class PlayerTests
         });
         Engine.Step(5);
         Vector3 playerAt = rig.body.transform.position;
+        var rigBody = rig.cameraHolder.gameObject.AddComponent<Rigidbody>();
         photo.enterPhotoModeButton.onClick.Invoke();
+        Assert.True(rigBody.isKinematic && !rigBody.useGravity);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(gunModel.enabled || rig.stamina.enabled);
         Assert.True(kept.enabled);
@@ -218,6 +220,7 @@ public class PlayerTests
         Assert.True(rig.player.enabled && rig.look.enabled && rig.look.GetComponent<MoveCamera>().enabled);
         Assert.Equal(playerAt, rig.body.transform.position);
         Assert.Equal(new Vector3(0f, 0.23999989f, 0f), rig.cameraHolder.position);
+        Assert.True(!rigBody.isKinematic && rigBody.useGravity);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.False(photo.exitPhotoModeButton.gameObject.activeSelf);
 
@@ -229,6 +232,18 @@ public class PlayerTests
         Engine.Step();
         Assert.False(PhotoModeController.isPhotoModeActive);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0, Engine.ExceptionCount);
+
+        // A scene with no player: O still enters and shows the exit button.
+        Engine.Reset();
+        var alone = new GameObject("PhotoMode").AddComponent<PhotoModeController>();
+        alone.exitPhotoModeButton = new GameObject("Exit").AddComponent<UnityEngine.UI.Button>();
+        Engine.Step();
+        Engine.Tap(KeyCode.O);
+        Engine.Step();
+        Assert.True(alone.exitPhotoModeButton.gameObject.activeSelf);
+        Engine.Tap(KeyCode.O);
+        Engine.Step();
         Assert.Equal(0, Engine.ExceptionCount);
     }
 }
