@@ -419,11 +419,14 @@ public class PlayerMovement : MonoBehaviour
         if (Physics.Raycast(transform.position, orientation.forward, out hit, playerHeight * 0.5f + 0.2f, whatIsWall))
         {
             // A hit counts as a wall only if its normal is more than 45 degrees from up and the
-            // player is airborne.
+            // player is airborne. One wall run starts per slide, not one each frame.
             if (Vector3.Angle(hit.normal, Vector3.up) > 45f && !_isOnGround)
             {
-                isWallSliding = true;
-                StartCoroutine(WallRun());
+                if (!isWallSliding)
+                {
+                    isWallSliding = true;
+                    StartCoroutine(WallRun());
+                }
             }
             else
             {
@@ -521,7 +524,7 @@ public class PlayerMovement : MonoBehaviour
 
     public bool IsJumping()
     {
-        return Input.GetKey(KeyCode.Space);
+        return Input.GetKey(jumpKey);
     }
 
     private System.Collections.IEnumerator Dash()

@@ -92,6 +92,26 @@ public class PlayerTests
     }
 
     [Fact]
+    public void AirborneAgainstAWallOneWallRunPushesAlongIt()
+    {
+        var rig = PlayerRig.Load(r =>
+        {
+            var wall = Child(null, "Wall", new Vector3(30, 5, 0));
+            wall.layer = LayerMask.NameToLayer("whatIsWall");
+            wall.AddComponent<BoxCollider>().size = new Vector3(1, 10, 100);
+            r.player.whatIsWall = LayerMask.GetMask("whatIsWall");
+        });
+        Engine.Step(10);
+        Engine.MoveMouse(4.5f, 0f);
+        Engine.Step();
+        rig.body.transform.position = new Vector3(29, 6, 0);
+        Engine.RunFor(1.2f);
+        Assert.False(rig.player._isOnGround);
+        Assert.InRange(rig.body.velocity.z, 0.3f, 1f);
+        Assert.Equal(0, Engine.ExceptionCount);
+    }
+
+    [Fact]
     public void EscapePausesSettingsApplyLiveAndMainMenuLoadsRunning()
     {
         var rig = PlayerRig.Load();
