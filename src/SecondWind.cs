@@ -26,6 +26,12 @@ public class SecondWind : MonoBehaviour
 
     void Update()
     {
+        // A kill after the hit lifts the damage block; the count restarted at the hit.
+        if (isPlayerDamaged && killCounter.GetKillCount() > lastSecondWindKills)
+        {
+            isPlayerDamaged = false;
+        }
+
         // Проверяем, достигли ли мы требуемого количества убийств
         if (killCounter.GetKillCount() - lastSecondWindKills >= killThreshold && !isSecondWindActive && !isPlayerDamaged)
         {
@@ -70,8 +76,6 @@ public class SecondWind : MonoBehaviour
 
             // Сбрасываем флаг активного эффекта после того, как хилка завершена
             lastSecondWindKills = killCounter.GetKillCount();  // Сохраняем текущее количество убийств
-            // Clears the damage block here, so after a hit the effect can only return through this
-            // path.
             isPlayerDamaged = false;
 
             // Эффект возможен только после 2-секундной паузы
@@ -143,7 +147,8 @@ public class SecondWind : MonoBehaviour
     // Если игрок получает урон, сбрасываем состояние эффекта
     public void OnPlayerDamaged()
     {
-        // Blocks the trigger in Update and restarts the kill count from the current value.
+        // Blocks the trigger in Update until the next kill and restarts the kill count from the
+        // current value.
         isPlayerDamaged = true;
         lastSecondWindKills = killCounter.GetKillCount(); // Сбрасываем, чтобы эффект второго ветра не сработал сразу
     }

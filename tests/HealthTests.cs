@@ -130,6 +130,7 @@ public class HealthTests
         var lastStand = Object.FindObjectOfType<LastStand>().screenEffectPrefab;
         PlayerMovement move = hp.GetComponent<PlayerMovement>();
         var enemy = new GameObject("Cowboy");
+        Object.FindObjectOfType<SecondWind>().OnPlayerDamaged(); // a hit only restarts the count
         kills.IncrementKillCount(enemy);
         kills.IncrementKillCount(enemy);
         for (int i = 0; i < 9; i++) kills.IncrementKillCount(new GameObject("Cowboy"));
