@@ -142,6 +142,9 @@ public class Beer : MonoBehaviour
     {
         float time = 0f;
         float maxIntensity = 3f;
+        // The look direction the sway is added to, and the rotation the sway last set.
+        Quaternion original = playerCamera.transform.rotation;
+        Quaternion swayed = original;
 
         while (time < duration)
         {
@@ -159,9 +162,15 @@ public class Beer : MonoBehaviour
             float offsetX = Mathf.Sin(Time.unscaledTime * 3f) * intensity;
             float offsetZ = Mathf.Cos(Time.unscaledTime * 2f) * intensity;
 
-            Quaternion original = playerCamera.transform.rotation;
+            // Mouse look may have turned the camera since the last frame; otherwise the sway is
+            // added to the same look direction again, not on top of the last sway.
+            if (playerCamera.transform.rotation != swayed)
+            {
+                original = playerCamera.transform.rotation;
+            }
             Quaternion offset = Quaternion.Euler(offsetX, offsetZ, 0);
-            playerCamera.transform.rotation = original * offset;
+            swayed = original * offset;
+            playerCamera.transform.rotation = swayed;
 
             // Unscaled time keeps the sway running when the time scale changes; pausing is handled
             // by isPaused instead.
@@ -169,9 +178,11 @@ public class Beer : MonoBehaviour
             yield return null;
         }
 
-        // Ends by setting the camera to the identity rotation, not back to its rotation before the
-        // sway.
-        playerCamera.transform.rotation = Quaternion.identity;
+        // Ends back on the look direction, unless mouse look has already turned the camera.
+        if (playerCamera.transform.rotation == swayed)
+        {
+            playerCamera.transform.rotation = original;
+        }
 
     }
 

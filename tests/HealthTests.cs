@@ -104,18 +104,22 @@ public class HealthTests
 
         hp.TakeDamage(50);
         Engine.RunFor(0.5f);
+        Transform cam = beer.playerCamera.transform;
+        Quaternion look = cam.rotation = Quaternion.Euler(10, 40, 0);
         PressZ();
         Assert.False(revolver.activeSelf);
         Assert.True(beer.beerObject.activeSelf);
         Engine.RunFor(1.05f);
         Assert.False(beer.beerObject.activeSelf);
-        Assert.NotEqual(Quaternion.identity, beer.playerCamera.transform.rotation);
+        Assert.NotEqual(look, cam.rotation);
         Engine.RunFor(0.1f);
         Assert.True(revolver.activeSelf);
-        Engine.RunFor(2f);
+        Engine.RunFor(0.5f);
+        Assert.InRange(Vector3.Angle(look * Vector3.forward, cam.forward), 0.01f, 4.3f); // sways around the look
+        Engine.RunFor(1.5f);
         Assert.Equal(80, hp.GetCurrentHp()); // 50 + the scene's healAmount of 30
         Engine.RunFor(1f);
-        Assert.Equal(Quaternion.identity, beer.playerCamera.transform.rotation);
+        Assert.Equal(look, cam.rotation);
         Assert.Equal("NOT ENOUGH KILLS", PressZ());
         Assert.Equal(0, Engine.ExceptionCount);
     }
