@@ -36,9 +36,11 @@ public class DialogueTrigger : MonoBehaviour
     private bool finalExit = false;
     private bool leftEarly = false;
     private bool dialogueFinished = false;
+    private float startY;
 
     void Start()
     {
+        startY = floatingImage.anchoredPosition.y;
         StartCoroutine(PixelJump());  // Изображение 
     }
 
@@ -108,10 +110,7 @@ public class DialogueTrigger : MonoBehaviour
 
     private IEnumerator PixelJump()
     {
-        // Captures the current y; restarting mid-bob takes the shifted y as base, drifting the
-        // image by moveAmount each time.
-        float startY = floatingImage.anchoredPosition.y;
-
+        // Bobs around the y taken in Start, so a restart mid-bob does not shift the image.
         while (true)
         {
             floatingImage.anchoredPosition = new Vector2(floatingImage.anchoredPosition.x, startY + moveAmount);

@@ -61,8 +61,8 @@ public class FloatingObject : MonoBehaviour
 
             // The sway values are applied as per-second rates, so the rotation keeps adding up
             // rather than swinging back to a fixed angle.
-            transform.RotateAround(pivotPoint.position, Vector3.forward, swayX * Time.deltaTime);
-            transform.RotateAround(pivotPoint.position, Vector3.right, swayZ * Time.deltaTime);
+            transform.RotateAround(pivotPoint.position, Vector3.right, swayX * Time.deltaTime);
+            transform.RotateAround(pivotPoint.position, Vector3.forward, swayZ * Time.deltaTime);
         }
     }
 }

@@ -57,7 +57,7 @@ public class SkyboxChanger : MonoBehaviour
 		{
 			hasTriggered = true;
 			StartCoroutine(FadeSkybox());
-			StartCoroutine(FadeOutLight());
+			if (directionalLight != null) StartCoroutine(FadeOutLight());
 			StartCoroutine(SwapParticles());
 
 			if (notificationText != null)

@@ -10,6 +10,7 @@ public class TeleportUnderLevel : MonoBehaviour
 	/// Editable in the Inspector, unlike the other teleports.
 	/// </summary>
 	public Vector3 targetPosition = new Vector3(0f, 0.192f, 0f);  // Куда возвращаем игрока
+	private Coroutine hideTextCoroutine;
 
 	void OnTriggerEnter(Collider other)
 	{
@@ -26,13 +27,13 @@ public class TeleportUnderLevel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each entry starts its own timer; an earlier timer can clear a newer message before its 2 s
-	/// end.
+	/// Each entry restarts the timer, so the newest message always stays its full 2 s.
 	/// </summary>
 	private void ShowTemporaryText(string text, float duration)
 	{
 		textMeshPro.text = text;
-		StartCoroutine(HideTextAfterDuration(duration));
+		if (hideTextCoroutine != null) StopCoroutine(hideTextCoroutine);
+		hideTextCoroutine = StartCoroutine(HideTextAfterDuration(duration));
 	}
 
 	private IEnumerator HideTextAfterDuration(float duration)
