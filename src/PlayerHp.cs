@@ -366,7 +366,7 @@ public class PlayerHp : MonoBehaviour
         float elapsed = 0f;
         float startFill = staminaBar.fillAmount;
         // With the default maximum of 10, using stamina once from full gives 7/10 = 0.7.
-        float targetFill = (float)currentStamina / maxStamina;
+        float targetFill = currentStamina / maxStamina;
 
         while (elapsed < duration)
         {
