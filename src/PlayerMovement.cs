@@ -740,11 +740,11 @@ public class PlayerMovement : MonoBehaviour
         float elapsedTime = 0f;
         // This local value controls only the 0.2 s camera drop. The slide itself lasts while the
         // key is held.
-        float slideDuration = 0.2f;
+        float cameraDropDuration = 0.2f;
 
-        while (elapsedTime < slideDuration)
+        while (elapsedTime < cameraDropDuration)
         {
-            cameraTransform.localPosition = Vector3.Lerp(originalCameraPosition, targetCameraPosition, elapsedTime / slideDuration);
+            cameraTransform.localPosition = Vector3.Lerp(originalCameraPosition, targetCameraPosition, elapsedTime / cameraDropDuration);
             elapsedTime += Time.deltaTime;
             yield return null;
         }
