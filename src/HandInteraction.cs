@@ -76,33 +76,33 @@ public class HandInteraction : MonoBehaviour
         }
     }
 
-    private void PickUpBone(GameObject obj)
+    private void PickUpBone(GameObject bone)
     {
         // The scene object is kept as currentObjectInHand even though it is deactivated; its tag
         // decides what G and R do later.
-        currentObjectInHand = obj;
+        currentObjectInHand = bone;
         isObjectInHand = true;
 
         handBone.SetActive(true);
         handDog.SetActive(false);
         textfordog.gameObject.SetActive(false);
         // The scene object is hidden rather than destroyed, so the in-hand model stands in for it.
-        obj.SetActive(false);
+        bone.SetActive(false);
 
         handAnimator.SetTrigger("HandGrab");
         handAnimator.SetBool("HandHold", true);
     }
 
-    private void PickUpDog(GameObject obj)
+    private void PickUpDog(GameObject dog)
     {
-        currentObjectInHand = obj;
+        currentObjectInHand = dog;
         isObjectInHand = true;
 
         handDog.SetActive(true);
         handBone.SetActive(false);
         // The dog prompt text is shown only while the dog is held.
         textfordog.gameObject.SetActive(true);
-        obj.SetActive(false); // Hide the dog from the scene
+        dog.SetActive(false); // Hide the dog from the scene
 
         handAnimator.SetTrigger("HandGrab");
         handAnimator.SetBool("HandHold", true);
