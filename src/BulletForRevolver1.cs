@@ -107,31 +107,31 @@ public class BulletForRevolver1 : MonoBehaviour
             DeactivateBullet();
         }
 
-        Sectarian mob = other.GetComponent<Sectarian>();
+        Sectarian enemySectarian = other.GetComponent<Sectarian>();
 
-        if (mob != null)
+        if (enemySectarian != null)
         {
-            mob.TakeDamage(damage, transform.position);
+            enemySectarian.TakeDamage(damage, transform.position);
             DeactivateBullet();
             return;
         }
 
         // The parent objects are searched here, so a hit on a child collider of a flying fantom
         // still counts.
-        FlyingFantom mob2 = other.GetComponentInParent<FlyingFantom>();
+        FlyingFantom enemyFlyingFantom = other.GetComponentInParent<FlyingFantom>();
 
-        if (mob2 != null)
+        if (enemyFlyingFantom != null)
         {
-            mob2.TakeDamage(damage, transform.position);
+            enemyFlyingFantom.TakeDamage(damage, transform.position);
             DeactivateBullet();
             return;
         }
 
-        SectarianV2 mob3 = other.GetComponent<SectarianV2>();
+        SectarianV2 enemySectarianV2 = other.GetComponent<SectarianV2>();
 
-        if (mob3 != null)
+        if (enemySectarianV2 != null)
         {
-            mob3.TakeDamage(damage, transform.position);
+            enemySectarianV2.TakeDamage(damage, transform.position);
             DeactivateBullet();
             return;
         }
