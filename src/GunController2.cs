@@ -88,11 +88,11 @@ public class GunController2 : MonoBehaviour
         {
             // The offsets are angles in degrees, so with spread 3 each pellet stays within a few
             // degrees of the barrel direction.
-            Vector3 shootDirection = new(Random.Range(-spread, spread), Random.Range(-spread, spread), Random.Range(-spread, spread));
+            Vector3 spreadAngles = new(Random.Range(-spread, spread), Random.Range(-spread, spread), Random.Range(-spread, spread));
 
             // Shoots along negative forward, so this object's forward must point back from the
             // muzzle.
-            Vector3 direction = transform.rotation * Quaternion.Euler(shootDirection) * Vector3.back;
+            Vector3 direction = transform.rotation * Quaternion.Euler(spreadAngles) * Vector3.back;
             direction.Normalize();
 
             RaycastHit hit;

@@ -146,10 +146,10 @@ public class Shotgun : MonoBehaviour
         bullet.name = "clone_" + bullet.name;
 
         // Направляем пулю с учетом разброса
-        Vector3 bulletDirection = new Vector3(UnityEngine.Random.Range(-spreadAngle, spreadAngle), UnityEngine.Random.Range(-spreadAngle, spreadAngle), 0);
+        Vector3 spreadAngles = new Vector3(UnityEngine.Random.Range(-spreadAngle, spreadAngle), UnityEngine.Random.Range(-spreadAngle, spreadAngle), 0);
         // The offsets are angles in degrees, turned in the barrel's frame so the spread follows
         // its orientation.
-        Vector3 finalDirection = bulletSpawnPoint.rotation * Quaternion.Euler(bulletDirection) * Vector3.forward;
+        Vector3 finalDirection = bulletSpawnPoint.rotation * Quaternion.Euler(spreadAngles) * Vector3.forward;
 
         // Throws if the prefab has no BulletShotgun component.
         bullet.GetComponent<BulletShotgun>().Initialize(pelletDamage, finalDirection);
