@@ -160,13 +160,13 @@ public class BloodPainter : MonoBehaviour
         Color[] bloodPixels = bloodTexture.GetPixels();
 
         // Обрабатываем только пиксели вокруг точки, чтобы сохранить фон
-        for (int by = -halfH, row = 0; by < halfH; by++, row++)
+        for (int by = -halfH; by < halfH; by++)
         {
             int pixelY = y + by;
             if (pixelY < 0 || pixelY >= textureHeight)
                 continue;
 
-            for (int bx = -halfW, column = 0; bx < halfW; bx++, column++)
+            for (int bx = -halfW; bx < halfW; bx++)
             {
                 int pixelX = x + bx;
                 if (pixelX < 0 || pixelX >= textureWidth)
